@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Globalization;
+using JALMENIA.SourceControl.TFS;
+
+namespace JALMENIA.SourceControl.TFS
+{
+    /// <summary>
+    /// Builds client check-in parameters from wrapped pending changes and a comment.
+    /// </summary>
+    internal class MyWorkspaceCheckInParameters
+    {
+        public readonly Type SelfType;
+        public readonly object Self;
+        readonly TfsAssemblyKeeper _dllKeeper;
+
+        public MyWorkspaceCheckInParameters(TfsAssemblyKeeper dllKeeper, object self)
+        {
+            SelfType = dllKeeper.GetTfsType(WrapperType.WorkspaceCheckInParameters);
+            Self = self;
+        }
+
+        public MyWorkspaceCheckInParameters(TfsAssemblyKeeper dllKeeper, MyPendingChange[] changes, string comment)
+        {
+            _dllKeeper = dllKeeper;
+
+            SelfType = _dllKeeper.GetTfsType(WrapperType.WorkspaceCheckInParameters);
+
+            // The typed array must use the client's PendingChange type so the reflected
+            // constructor accepts it element for element.
+            Array array = Array.CreateInstance(_dllKeeper.GetTfsType(WrapperType.PendingChange), changes.Length);
+
+            var targetType = typeof(List<>);
+            var constructedListType = targetType.MakeGenericType(SelfType);
+            var instance = Activator.CreateInstance(constructedListType);
+
+            // Elements are copied in the order given, one for one, so the array length always
+            // equals changes.Length.
+            for (int i = 0; i < changes.Length; i++)
+            {
+                array.SetValue(changes[i].Self, i);
+            }
+
+            // The constructor is looked up by the argument types listed here; if none matches,
+            // GetConstructor returns null and the Invoke below throws.
+            var constructor = SelfType.GetConstructor(new Type[] { instance.GetType(), typeof(string) });
+
+            Self = constructor
+                .Invoke(BindingFlags.Default, null, new object[] { array, comment }, CultureInfo.InvariantCulture);
+
+        }
+
+        private PropertyInfo propertyNoAutoResolve;
+
+        /// <summary>
+        /// Getter and setter share one cached PropertyInfo, whichever runs first looks it up.
+        /// </summary>
+        public bool NoAutoResolve
+        {
+            get
+            {
+                if (propertyNoAutoResolve == null)
+                {
+                    propertyNoAutoResolve = SelfType.GetProperty("NoAutoResolve");
+                }
+                var result = (bool)propertyNoAutoResolve.GetValue(Self, null);
+                return result;
+            }
+            set
+            {
+                if (propertyNoAutoResolve == null)
+                {
+                    propertyNoAutoResolve = SelfType.GetProperty("NoAutoResolve");
+                }
+                propertyNoAutoResolve.SetValue(Self, value, null);
+            }
+        }
+    }
+}
