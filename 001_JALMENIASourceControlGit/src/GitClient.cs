@@ -11,7 +11,7 @@ using JALMENIA.SourceControl;
 
 namespace JALMENIA.SourceControl.Git
 {
-    internal class GitClient
+    public class GitClient
     {
         private const string LOG_AUTHOR = "<-<-<-<_Author;>->->->";
         private const string LOG_DATE = "<-<-<-<_Date;>->->->";
@@ -48,12 +48,13 @@ namespace JALMENIA.SourceControl.Git
             if (needAuth)
             {
                 // Proxy options are added only for http(s) servers when a proxy is enabled. The
-                // global options are added for every authenticated call.
+                // global options are added for every authenticated call. git reads both only
+                // before the subcommand, so they go in front of it.
                 if (Provider.Data.LongServerName.StartsWith("http", StringComparison.InvariantCultureIgnoreCase) && Provider.cfgProxy.EnableProxy)
                 {
-                    sParams += Provider.cfgProxy.ToCmdLine();
+                    sParams = Provider.cfgProxy.ToCmdLine() + sParams;
                 }
-                sParams +=  Provider.GetCmdLine( "Git\\Commands", "globaloptions", String.Empty );
+                sParams =  Provider.GetCmdLine( "Git\\Commands", "globaloptions", String.Empty ) + sParams;
             }
 
             ProcessStartInfo pStart = new ProcessStartInfo( UtilExe, sParams);
@@ -416,9 +417,7 @@ namespace JALMENIA.SourceControl.Git
             var sRet = Execute(sCmdExecute, out sError);
             if (!string.IsNullOrEmpty(sError))
             {
-                // Returns null on error, so callers that use .Count or .Contains on the result
-                // will throw.
-                return null;
+                return new List<string>();
             }
 
             var lRetBranches = new List<string>();
