@@ -13,7 +13,7 @@ namespace JALMENIA.SourceControl.SVN
     /// command from a per-command template that the provider can override. Results come back as
     /// XML, and any error text is passed out through sError.
     /// </summary>
-    class SvnClient
+    public class SvnClient
     {
         private SvnProvider Provider;
         public SvnClient(SvnProvider provider)
@@ -595,14 +595,15 @@ namespace JALMENIA.SourceControl.SVN
                     }
                     string comment = file.SelectSingleNode("msg").InnerText;
 
-                    // path is rewritten only once. After the prefix is removed it no longer starts
-                    // with the server name, so later entries leave it alone.
+                    // The item gets the path without the server name; path itself stays whole for
+                    // the suffix match of the later entries.
+                    string itemPath = path;
                     if (path.StartsWith(serverLongName))
                     {
-                        path = path.Substring(serverLongName.Length).TrimStart('/');
+                        itemPath = path.Substring(serverLongName.Length).TrimStart('/');
                     }
 
-                    SCItemVersion itemVersion = new SCItemVersion(path, SCItemType.FileVersion, version.ToString(),
+                    SCItemVersion itemVersion = new SCItemVersion(itemPath, SCItemType.FileVersion, version.ToString(),
                                                                   author, fileDate, actionText, comment);
                     History.Add(itemVersion);
                 }
@@ -741,9 +742,27 @@ namespace JALMENIA.SourceControl.SVN
             return true;
         }
 
+        /// <summary>
+        /// Exports one file at the specified version into the local folder
+        /// </summary>
         public bool DownloadFile(string sourceFile, VersionFilter filterType, object filterData, string localFolder, out string sError)
         {
-            throw new NotImplementedException("SVN");
+            sourceFile = NeedEscapePath(sourceFile) ? EscapePath(sourceFile) : sourceFile;
+            string sParams = Provider.GetCmdLine("Subversion\\Commands", "export", " export --force \"%1\" \"%2\" ", EscapeForQuotes(sourceFile), EscapeForQuotes(localFolder.TrimEnd('\\')));
+            try
+            {
+                if (!System.IO.Directory.Exists(localFolder))
+                    System.IO.Directory.CreateDirectory(localFolder);
+            }
+            catch (Exception e)
+            {
+                sError = e.Message;
+                return false;
+            }
+            sParams += GetParamVersionFilter(filterType, filterData);
+            Execute(sParams, false, out sError);
+
+            return string.IsNullOrEmpty(sError);
         }
 
         /// <param name="sFileName"></param>
