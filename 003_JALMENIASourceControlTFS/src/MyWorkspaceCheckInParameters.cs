@@ -32,7 +32,7 @@ namespace JALMENIA.SourceControl.TFS
             Array array = Array.CreateInstance(_dllKeeper.GetTfsType(WrapperType.PendingChange), changes.Length);
 
             var targetType = typeof(List<>);
-            var constructedListType = targetType.MakeGenericType(SelfType);
+            var constructedListType = targetType.MakeGenericType(_dllKeeper.GetTfsType(WrapperType.PendingChange));
             var instance = Activator.CreateInstance(constructedListType);
 
             // Elements are copied in the order given, one for one, so the array length always
@@ -42,8 +42,9 @@ namespace JALMENIA.SourceControl.TFS
                 array.SetValue(changes[i].Self, i);
             }
 
-            // The constructor is looked up by the argument types listed here; if none matches,
-            // GetConstructor returns null and the Invoke below throws.
+            // The constructor is looked up with a list of the client's PendingChange type, which the
+            // typed array passed to it also is; if none matches, GetConstructor returns null and the
+            // Invoke below throws.
             var constructor = SelfType.GetConstructor(new Type[] { instance.GetType(), typeof(string) });
 
             Self = constructor

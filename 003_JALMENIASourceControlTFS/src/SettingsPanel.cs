@@ -179,6 +179,8 @@ namespace JALMENIA.SourceControl.TFS
                 Data.Protocol = "http";
             if (string.IsNullOrEmpty(Data.Port))
                 Data.Port = "8080";
+            // Checking a protocol radio writes its default port into Data, so the loaded one is kept here.
+            string port = Data.Port;
 
             if (string.Compare(Data.Protocol, "http", true) == 0)
                 radioHttp.Checked = true;
@@ -186,7 +188,7 @@ namespace JALMENIA.SourceControl.TFS
                 radioHttps.Checked = true;
 
             textServer.Text = (Data.ServerName ?? string.Empty).Trim();
-            textPort.Text = Data.Port ?? string.Empty;
+            textPort.Text = port;
             textPath.Text = Data.PathOnServer ?? string.Empty;
 
             textLogin.Text = Data.UserName ?? string.Empty;

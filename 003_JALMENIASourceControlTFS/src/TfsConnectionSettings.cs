@@ -1,5 +1,4 @@
 using System;
-using JALMENIA.SourceControlClass;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;

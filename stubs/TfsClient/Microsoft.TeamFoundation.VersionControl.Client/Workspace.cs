@@ -80,10 +80,11 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             get { return data.Folders.ToArray(); }
         }
 
+        /// <summary>Maps the server folder to the local one, in place of any mapping of either.</summary>
         public void Map(string serverPath, string localPath)
         {
             var folder = new WorkingFolder(Repository.ServerPath(serverPath), Repository.LocalPath(localPath));
-            data.Folders.RemoveAll(f => f.LocalItem == folder.LocalItem);
+            data.Folders.RemoveAll(f => f.LocalItem == folder.LocalItem || Repository.Names.Equals(f.ServerItem, folder.ServerItem));
             data.Folders.Add(folder);
         }
 
@@ -131,7 +132,9 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
                 foreach (string gone in data.Gotten.Keys.Where(k => Repository.InScope(k, scope, recursion)
                     && !items.Any(i => Repository.Names.Equals(i.ServerItem, k))).ToList())
                 {
-                    File.Delete(data.ToLocal(gone));
+                    string local = data.ToLocal(gone);
+                    if (File.Exists(local))
+                        File.Delete(local);
                     data.Gotten.Remove(gone);
                 }
             }
