@@ -204,7 +204,7 @@ namespace JALMENIA.SourceControl.TFS
 				methodCheckIn2 = SelfType.GetMethod("CheckIn", new Type[] { _dllKeeper.GetTfsType(WrapperType.WorkspaceCheckInParameters)});
 
 			VCS.HandledMessage = null;
-			methodCheckIn2.Invoke(Self, new object[] { parameters });
+			methodCheckIn2.Invoke(Self, new object[] { parameters.Self });
 			if (!string.IsNullOrEmpty(VCS.HandledMessage))
 			{
 				return VCS.HandledMessage;

@@ -221,5 +221,158 @@ namespace JALMENIA.SourceControl.Tests
                 Assert.Equal("tfs/Two", TestUtil.Find<TextBox>(panel, "textPath").Text);
             }
         }
+
+        [Fact]
+        public void DialogListsTheWorkspaces()
+        {
+            Store().CreateWorkspace("first", Environment.UserName).Map("$/A", Local);
+            Store().CreateWorkspace("second", Environment.UserName);
+            Store().CreateWorkspace("someone's", "someone");
+            TfsProvider provider = NewProvider("Protocol='http' Port='8080' HasExistingWorkspace='True' WorkspaceName='second'");
+            using (var host = new Form())
+            using (SettingsPanel panel = provider.CreateSettingsPanel())
+            {
+                host.Controls.Add(panel);
+                host.Show();
+                TestUtil.Find<TabControl>(panel, "tabControl1").SelectedIndex = 2;
+                string[][] listed = null;
+                string selected = null;
+                TestUtil.AnswerForms(() => TestUtil.Find<Button>(panel, "buttonWorkspaceBrowse").PerformClick(), form => form is SelectWorkspaceForm, form =>
+                {
+                    var list = TestUtil.Find<ListView>(form, "listWorkspaces");
+                    listed = list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).ToArray();
+                    selected = ((SelectWorkspaceForm)form).Workspace;
+                    list.Items[0].Selected = true;
+                    form.DialogResult = DialogResult.OK;
+                });
+                Assert.Equal(new[] { new[] { "first", "$/A = " + Local, "" }, new[] { "second", "", "" } }, listed);
+                Assert.Equal("second", selected);
+                Assert.Equal("first", provider.Settings.WorkspaceName);
+            }
+        }
+
+        [Fact]
+        public void TemporaryWorkspaceAddCheckInListHistoryLabelAndDownload()
+        {
+            TfsProvider provider = WithProject();
+            string error;
+            var files = provider.GetFilesList("$/Proj", VersionFilter.Latest, null, true, out error);
+            Assert.Equal(new[] { "$/Proj", "$/Proj/a.txt", "$/Proj/sub", "$/Proj/sub/b.txt" }, files.Select(i => i.Path).ToArray());
+            Assert.Equal(new[] { SCItemType.Folder, SCItemType.File, SCItemType.Folder, SCItemType.File }, files.Select(i => i.ItemType).ToArray());
+            Assert.All(files, i => Assert.Equal("1", i.Version));
+            Assert.Equal(new[] { "$/Proj", "$/Proj/a.txt", "$/Proj/sub" }, provider.GetFilesList("$/Proj", VersionFilter.Latest, null, false, out error).Select(i => i.Path).ToArray());
+            var projects = provider.GetFilesList("$/", VersionFilter.Latest, null, false, out error);
+            Assert.Equal("$/Proj", projects.Single().Path);
+            Assert.Equal(SCItemType.Project, projects.Single().ItemType);
+
+            DateTime afterFirst = DateTime.Now;
+            string a = Path.Combine(Local, "a.txt");
+            Assert.True(provider.CheckOut(a, out error), error);
+            File.WriteAllText(a, "two");
+            Assert.True(provider.CheckIn(Local, "second", null, out error), error);
+            Assert.True(provider.Label("$/Proj", "L2", "labelled", out error), error);
+            File.WriteAllText(a, "three");
+            Assert.True(provider.CheckOut(a, out error), error);
+            Assert.True(provider.CheckIn(Local, "third", null, out error), error);
+
+            var history = provider.GetHistory("$/Proj/a.txt", false, out error);
+            Assert.Equal(new[] { "3", "2", "1" }, history.Select(i => i.Version).ToArray());
+            Assert.Equal(new[] { "Edit", "Edit", "Add" }, history.Select(i => i.Label).ToArray());
+            Assert.Equal(Environment.UserName, history[0].Author);
+            Assert.Equal(new[] { "Edit", "Edit", "Add" }, provider.GetHistory("$/Proj", false, out error).Select(i => i.Label).ToArray());
+            var label = provider.GetHistory("$/Proj/a.txt", true, out error).Single();
+            Assert.Equal(new[] { "L2", "2", "labelled" }, new[] { label.Label, label.Version, label.Comment });
+
+            var versions = new[]
+            {
+                Tuple.Create(VersionFilter.ChangeSet, (object)1, "one"),
+                Tuple.Create(VersionFilter.Date, (object)afterFirst, "one"),
+                Tuple.Create(VersionFilter.Label, (object)"L2", "two"),
+                Tuple.Create(VersionFilter.Latest, (object)null, "three"),
+            };
+            foreach (var version in versions)
+            {
+                string folder = TestUtil.NewDir();
+                Assert.True(provider.DownloadFolder("$/Proj", version.Item1, version.Item2, folder, true, out error), error);
+                Assert.Equal(version.Item3, File.ReadAllText(Path.Combine(folder, "a.txt")));
+                Assert.True(File.Exists(Path.Combine(folder, "sub", "b.txt")));
+                string file = Path.Combine(TestUtil.NewDir(), "a.txt");
+                Assert.True(provider.DownloadFile("$/Proj/a.txt", version.Item1, version.Item2, file, out error), error);
+                Assert.Equal(version.Item3, File.ReadAllText(file));
+            }
+            string top = TestUtil.NewDir();
+            Assert.True(provider.DownloadFolder("$/Proj", VersionFilter.Latest, null, top, false, out error), error);
+            Assert.False(File.Exists(Path.Combine(top, "sub", "b.txt")));
+            var atFirst = provider.GetFilesList("$/Proj", VersionFilter.ChangeSet, 1, true, out error);
+            Assert.Equal(files.Select(i => i.Path), atFirst.Select(i => i.Path));
+            Assert.All(atFirst, i => Assert.Equal("1", i.Version));
+            Assert.Throws<NotImplementedException>(() => provider.GetFilesList("$/Proj", VersionFilter.Version, 1, false, out error));
+            Assert.False(provider.DownloadFile("$/Proj/none.txt", VersionFilter.Latest, null, Path.Combine(top, "none.txt"), out error));
+            Assert.Contains("$/Proj/none.txt", error);
+
+            Assert.Single(Store().QueryWorkspaces(null, null, null));
+            provider.Disconnect();
+            Assert.Empty(Store().QueryWorkspaces(null, null, null));
+        }
+
+        [Fact]
+        public void UndoDeleteAndLockedFromASecondWorkspace()
+        {
+            TfsProvider provider = WithProject();
+            string a = Path.Combine(Local, "a.txt");
+            string error;
+            Assert.True(provider.CheckOut(a, out error), error);
+            File.WriteAllText(a, "changed");
+            Assert.True(provider.UndoCheckOut(a, out error), error);
+            Assert.Equal("one", File.ReadAllText(a));
+            Assert.False(provider.CheckOut(Path.Combine(TestUtil.NewDir(), "x.txt"), out error));
+            Assert.Contains("is not mapped", error);
+            Assert.False(provider.AddFile(a, out error));
+            Assert.Contains("already exists", error);
+
+            Assert.True(provider.DeleteFile(a, out error), error);
+            Assert.False(File.Exists(a));
+            Assert.True(provider.CheckIn(Local, "deleted", null, out error), error);
+            Assert.Equal(new[] { "$/Proj", "$/Proj/sub", "$/Proj/sub/b.txt" }, provider.GetFilesList("$/Proj", VersionFilter.Latest, null, true, out error).Select(i => i.Path).ToArray());
+            Assert.Equal("Delete", provider.GetHistory("$/Proj/a.txt", false, out error)[0].Label);
+
+            string b = Path.Combine(Local, "sub", "b.txt");
+            Assert.False(provider.IsLocked("$/Proj/sub/b.txt"));
+            TfsProvider second = Connected();
+            string secondLocal = TestUtil.NewDir();
+            Assert.True(second.DownloadFolder("$/Proj", VersionFilter.Latest, null, secondLocal, true, out error), error);
+            Assert.True(second.CheckOut(Path.Combine(secondLocal, "sub", "b.txt"), out error), error);
+            Assert.True(provider.IsLocked("$/Proj/sub/b.txt"));
+            Assert.True(provider.IsLocked(b));
+            Assert.False(second.IsLocked(Path.Combine(secondLocal, "sub", "b.txt")));
+        }
+
+        [Fact]
+        public void WorkItemsAndAnExistingWorkspace()
+        {
+            TfsProvider provider = WithProject();
+            string error;
+            File.WriteAllText(Path.Combine(Local, "a.txt"), "two");
+            Assert.True(provider.CheckOut(Path.Combine(Local, "a.txt"), out error), error);
+            Assert.True(provider.CheckIn(Local, "fixes", new[] { 7, 9 }, out error), error);
+            Changeset changeset = Store().QueryHistory("$/Proj", VersionSpec.Latest, 0, RecursionType.Full, null, null, null, 1, false, false).Single();
+            Assert.Equal(new[] { 7, 9 }, changeset.WorkItems.Select(w => w.WorkItem.Id).ToArray());
+            Assert.Equal(WorkItemCheckinAction.Associate, changeset.WorkItems[0].CheckinAction);
+            Assert.Empty(Store().QueryHistory("$/Proj", VersionSpec.Latest, 0, RecursionType.Full, null, null, null, 2, false, false)[1].WorkItems);
+            Assert.True(provider.CheckOut(Path.Combine(Local, "a.txt"), out error), error);
+            Assert.False(provider.CheckIn(Local, "no such work item", new[] { 0 }, out error));
+            Assert.Contains("work item", error);
+
+            Store().CreateWorkspace("mine", Environment.UserName);
+            TfsProvider existing = Connected("Protocol='http' Port='8080' HasExistingWorkspace='True' WorkspaceName='mine'");
+            string mine = TestUtil.NewDir();
+            Assert.True(existing.DownloadFolder("$/Proj", VersionFilter.Latest, null, mine, true, out error), error);
+            Assert.Equal("two", File.ReadAllText(Path.Combine(mine, "a.txt")));
+            Assert.Equal(mine, Store().GetWorkspace("mine", Environment.UserName).Folders.Single().LocalItem);
+
+            existing.Settings.WorkspaceName = "nope";
+            Assert.False(existing.DownloadFolder("$/Proj", VersionFilter.Latest, null, mine, true, out error));
+            Assert.Equal("The workspace nope;" + Environment.UserName + " does not exist.", error);
+        }
     }
 }
