@@ -94,10 +94,16 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
                 .Where(i => i.ServerItem != "$/").Select(i => new TeamProject(i.ServerItem)).ToArray();
         }
 
-        public Workspace TryGetWorkspace(string localPath)
+        /// <summary>The workspace with a mapping of the local path, or null.</summary>
+        WorkspaceData MappingOf(string localPath)
         {
             string path = Repository.LocalPath(localPath);
-            WorkspaceData found = Repository.Workspaces.FirstOrDefault(w => w.ToServer(path) != null);
+            return Repository.Workspaces.FirstOrDefault(w => w.ToServer(path) != null);
+        }
+
+        public Workspace TryGetWorkspace(string localPath)
+        {
+            WorkspaceData found = MappingOf(localPath);
             return found == null ? null : new Workspace(this, found);
         }
 
@@ -129,9 +135,8 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             string serverPath = path;
             if (!Repository.IsServerPath(path))
             {
-                string local = Repository.LocalPath(path);
-                own = Repository.Workspaces.FirstOrDefault(w => w.ToServer(local) != null);
-                serverPath = own == null ? null : own.ToServer(local);
+                own = MappingOf(path);
+                serverPath = own == null ? null : own.ToServer(Repository.LocalPath(path));
             }
             if (serverPath == null)
                 return new ExtendedItem[0];
