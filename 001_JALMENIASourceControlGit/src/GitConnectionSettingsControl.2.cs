@@ -106,18 +106,21 @@ namespace JALMENIA.SourceControl.Git
 				comboBranch.SelectedItem = Data.CurrentBranch;
 			}
 
+			// Checking the remote box writes the checked radio's protocol into Data, so the loaded one is kept here.
+			string protocol = Data.Protocol;
+
 			//Check remote repository
 			cbRemoteRepository.Checked = Data.HasRemoteRepository;
 
 			// Matching ignores case; a null or unknown protocol leaves the radio selection as it
 			// was.
-			if (String.Compare(Data.Protocol,"http",true) == 0)
+			if (String.Compare(protocol,"http",true) == 0)
 				radioHttp.Checked = true;
-			else if (String.Compare(Data.Protocol,"https",true) == 0)
+			else if (String.Compare(protocol,"https",true) == 0)
 				radioHttps.Checked = true;
-			else if (String.Compare(Data.Protocol,"ssh",true) == 0)
+			else if (String.Compare(protocol,"ssh",true) == 0)
 				radioSsh.Checked = true;
-			else if (String.Compare(Data.Protocol,"file",true) == 0)
+			else if (String.Compare(protocol,"file",true) == 0)
 				radioFile.Checked = true;
 
 			textServerName.Text = (Data.ServerName ?? string.Empty).Trim();

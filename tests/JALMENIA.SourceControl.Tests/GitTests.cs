@@ -174,6 +174,15 @@ namespace JALMENIA.SourceControl.Tests
                 login.Text = "bad user";
                 Assert.True(control.Validate(out error));
             }
+
+            // Checking the remote box while the settings are shown keeps the loaded protocol.
+            Provider.Data.LoadFromXmlNode(Node("<c Protocol='https' ServerName='h' Path='r.git' LocalRepo='" + Work + "' Branch='master' HasRemote='1' Login='' />"), out error);
+            using (var control = Provider.CreateSettingsControl())
+            {
+                Assert.True(TestUtil.Find<RadioButton>(control, "radioHttps").Checked);
+                Assert.Equal("https", Provider.Data.Protocol);
+                Assert.Equal("https://h/r.git/", TestUtil.Find<TextBox>(control, "textPreview").Text);
+            }
         }
 
         [Fact]
