@@ -715,18 +715,8 @@ namespace JALMENIA.SourceControl.SVN
         {
             sourceFolder = NeedEscapePath(sourceFolder) ? EscapePath(sourceFolder) : sourceFolder;
             string sParams = Provider.GetCmdLine("Subversion\\Commands", "checkout", " checkout \"%1\" \"%2\" ", EscapeForQuotes(sourceFolder), EscapeForQuotes(localFolder.TrimEnd('\\')));
-            try
-            {
-                // The local folder is created first, and a failure to create it is returned as the
-                // error.
-                if (!System.IO.Directory.Exists(localFolder))
-                    System.IO.Directory.CreateDirectory(localFolder);
-            }
-            catch (Exception e)
-            {
-                sError = e.Message;
+            if (!CreateLocalFolder(localFolder, out sError))
                 return false;
-            }
             // The revision filter and -N are added after the template, so they follow the paths.
             sParams += GetParamVersionFilter(filterType, filterObject);
             if (!includeSubFolder)
@@ -749,6 +739,21 @@ namespace JALMENIA.SourceControl.SVN
         {
             sourceFile = NeedEscapePath(sourceFile) ? EscapePath(sourceFile) : sourceFile;
             string sParams = Provider.GetCmdLine("Subversion\\Commands", "export", " export --force \"%1\" \"%2\" ", EscapeForQuotes(sourceFile), EscapeForQuotes(localFolder.TrimEnd('\\')));
+            if (!CreateLocalFolder(localFolder, out sError))
+                return false;
+            sParams += GetParamVersionFilter(filterType, filterData);
+            Execute(sParams, false, out sError);
+
+            return string.IsNullOrEmpty(sError);
+        }
+
+        /// <summary>
+        /// Creates the local folder if it is missing; a failure to create it is returned as the
+        /// error.
+        /// </summary>
+        static bool CreateLocalFolder(string localFolder, out string sError)
+        {
+            sError = string.Empty;
             try
             {
                 if (!System.IO.Directory.Exists(localFolder))
@@ -759,10 +764,7 @@ namespace JALMENIA.SourceControl.SVN
                 sError = e.Message;
                 return false;
             }
-            sParams += GetParamVersionFilter(filterType, filterData);
-            Execute(sParams, false, out sError);
-
-            return string.IsNullOrEmpty(sError);
+            return true;
         }
 
         /// <param name="sFileName"></param>
