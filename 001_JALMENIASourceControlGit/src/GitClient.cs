@@ -66,17 +66,29 @@ namespace JALMENIA.SourceControl.Git
             pStart.StandardOutputEncoding = System.Text.Encoding.UTF8;
 
             pStart.WorkingDirectory = Provider.Data.LocalRepositoryPath;
+            // The password reaches git in the environment, which other users cannot read, through a
+            // credential helper that prints it; the list of helpers is emptied before, so none of
+            // the configured ones is asked or stores it.
+            if (!string.IsNullOrEmpty(Provider.Data.Password))
+            {
+                pStart.EnvironmentVariables["GIT_CONFIG_COUNT"] = "2";
+                pStart.EnvironmentVariables["GIT_CONFIG_KEY_0"] = "credential.helper";
+                pStart.EnvironmentVariables["GIT_CONFIG_VALUE_0"] = string.Empty;
+                pStart.EnvironmentVariables["GIT_CONFIG_KEY_1"] = "credential.helper";
+                pStart.EnvironmentVariables["GIT_CONFIG_VALUE_1"] = "!f() { printf 'password=%s\\n' \"$JALMENIA_GIT_PASSWORD\"; }; f";
+                pStart.EnvironmentVariables["JALMENIA_GIT_PASSWORD"] = Provider.Data.Password;
+            }
 
             pProcess.StartInfo = pStart;
             try
             {
                 pProcess.Start();
-                // Standard output is read to the end before waiting for exit, so a full output
-                // pipe cannot block the child process. Standard error is read only after exit, so
-                // a large stderr output could still stall.
+                // Standard error is read in the background while standard output is read to the
+                // end before waiting for exit, so neither full pipe can block the child process.
+                var errorReader = pProcess.StandardError.ReadToEndAsync();
                 var sRet = pProcess.StandardOutput.ReadToEnd();
                 pProcess.WaitForExit();
-                sError = pProcess.StandardError.ReadToEnd();
+                sError = errorReader.Result;
                 iExitCode = pProcess.ExitCode;
                 pProcess.Close();
                 // The call counts as failed only when the exit code is non-zero and stderr is not
@@ -223,6 +235,11 @@ namespace JALMENIA.SourceControl.Git
                 // value can be used directly as a revision argument.
                 return str.Replace("\n", "");
             }
+            if (string.IsNullOrEmpty(sError))
+            {
+                // No commit is that old: with no revision, checkout would silently give the current files.
+                sError = "There is no version before " + sDate + ".";
+            }
             return string.Empty;
         }
 
@@ -259,8 +276,8 @@ namespace JALMENIA.SourceControl.Git
             // apart from a real push error.
             var lLocalBranches = this.GetLocalBranches(out sError);
 
-            // The credentials are embedded in the URL only for the command line. Below, the URL is
-            // swapped back to the plain one in error text, so the password is not shown there.
+            // The user name is embedded in the URL only for the command line. Below, the URL is
+            // swapped back to the plain one in error text.
             string sServerName = AddLoginPassword(serverName);
             // --dry-run checks that the remote is reachable and accepts the branch without sending
             // anything.
@@ -422,14 +439,14 @@ namespace JALMENIA.SourceControl.Git
 
             var lRetBranches = new List<string>();
             int lastIndx;
-            // Each show-ref line reads "<hash> refs/heads/<name>". Only the text after the last
-            // '/' is kept, so a branch named a/b is listed as b.
+            // Each show-ref line reads "<hash> refs/heads/<name>". The whole name after
+            // "refs/heads/" is kept, so a branch named a/b is listed as a/b.
             foreach (var str in sRet.Split(new[] { "\n" }, StringSplitOptions.RemoveEmptyEntries))
             {
                 try
                 {
-                    lastIndx = str.LastIndexOf( "/");
-                    lRetBranches.Add(str.Substring(lastIndx + 1));
+                    lastIndx = str.IndexOf( "refs/heads/");
+                    lRetBranches.Add(str.Substring(lastIndx + "refs/heads/".Length));
                 }
                 catch (Exception ex)
                 {
@@ -453,7 +470,8 @@ namespace JALMENIA.SourceControl.Git
             if (serverName.StartsWith("http", StringComparison.InvariantCultureIgnoreCase))
             {
                 int indx = serverName.IndexOf("://") + 3;
-                sServerName = serverName.Substring(0, indx)+Provider.Data.Username + ":" + Provider.Data.Password + "@" + serverName.Substring(indx);
+                // Only the user name goes into the URL; Execute hands git the password.
+                sServerName = serverName.Substring(0, indx) + Uri.EscapeDataString(Provider.Data.Username ?? string.Empty) + "@" + serverName.Substring(indx);
             }
             return sServerName.TrimEnd('/');
         }
@@ -750,6 +768,11 @@ namespace JALMENIA.SourceControl.Git
                                             GetParamVersionFilter(sourcePath, filterType, filterObject, out sError),
                                             sourcePath,
                                             localPath);
+            // A version that does not resolve stops here, so checkout never runs without one.
+            if (!string.IsNullOrEmpty(sError))
+            {
+                return false;
+            }
 
             Execute(sCmdExecute, out sError);
             // In an empty repository the revision does not match any ref, and this is treated as
@@ -805,6 +828,10 @@ namespace JALMENIA.SourceControl.Git
                                             "checkout",
                                             " checkout --quiet %1 ",
                                             GetParamVersionFilter(sourceFolder, filterType, filterObject, out sError), sourceFolder);
+            if (!string.IsNullOrEmpty(sError))
+            {
+                return false;
+            }
             Execute(sCmdExecute, out sError);
             if (lLocalBranches.Count == 0 && sError.Contains("not match"))
             {

@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 
 namespace JALMENIA.SourceControl.Git
@@ -63,7 +65,7 @@ namespace JALMENIA.SourceControl.Git
 				return false;
 			}
 			string protocol = connNode.InnerText.ToLower();
-			if (protocol != "http" && protocol != "https" && protocol != "git" && protocol != "git+ssh" && protocol != "file")
+			if (protocol != "http" && protocol != "https" && protocol != "git" && protocol != "git+ssh" && protocol != "ssh" && protocol != "file")
 			{
 				sError = "Error 1202. Unable to load source control connection parameters.";
 				return false;
@@ -141,7 +143,7 @@ namespace JALMENIA.SourceControl.Git
 					sError = "Error 1302. Unable to load source control connection parameters.";
 					return false;
 				}
-				this.Password = connNode.InnerText.Trim();
+				this.Password = UnprotectPassword(connNode.InnerText);
 			}
 
 			string fullPath;
@@ -180,8 +182,40 @@ namespace JALMENIA.SourceControl.Git
 				writer.WriteAttributeString("HasRemote", "1");
 			}
 			writer.WriteAttributeString("Login", this.Username);
-			writer.WriteAttributeString("Password", this.Password);
+			writer.WriteAttributeString("Password", ProtectPassword(this.Password));
 			writer.WriteAttributeString("name", name);
+		}
+
+		/// <summary>
+		/// The password encrypted for the current user, in base64, as the settings file keeps it.
+		/// </summary>
+		static string ProtectPassword(string password)
+		{
+			if (string.IsNullOrEmpty(password))
+			{
+				return password;
+			}
+			return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
+		}
+
+		/// <summary>
+		/// The password from ProtectPassword's text; any other text, as a file saved with the plain
+		/// password holds, is the password itself.
+		/// </summary>
+		static string UnprotectPassword(string text)
+		{
+			try
+			{
+				return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
+			}
+			catch (FormatException)
+			{
+				return text;
+			}
+			catch (CryptographicException)
+			{
+				return text;
+			}
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace JALMENIA.SourceControl.Git
 
 		void textPwd_TextChanged(object sender, EventArgs e)
 		{
-			Data.Password = textPwd.Text.Trim();
+			Data.Password = textPwd.Text;
 		}
 
 		void OnNeedRefreshBranches(object sender, EventArgs e)
@@ -120,6 +120,8 @@ namespace JALMENIA.SourceControl.Git
 				radioHttps.Checked = true;
 			else if (String.Compare(protocol,"ssh",true) == 0)
 				radioSsh.Checked = true;
+			else if (String.Compare(protocol,"git",true) == 0)
+				radioGit.Checked = true;
 			else if (String.Compare(protocol,"file",true) == 0)
 				radioFile.Checked = true;
 
@@ -264,6 +266,12 @@ namespace JALMENIA.SourceControl.Git
 			{
 				Data.Protocol = "ssh";
 				output = "ssh://git@" + textServerName.Text;
+			}
+
+			if (radioGit.Checked)
+			{
+				Data.Protocol = "git";
+				output = "git://" + textServerName.Text;
 			}
 
 			if (radioHttp.Checked)

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -79,7 +81,10 @@ namespace JALMENIA.SourceControl.Tests
             Assert.Equal("8443", settings.Port);
             Assert.Equal("group/repo/", settings.RepoPath);
             Assert.Equal("https://host:8443/group/repo/", settings.LongServerName);
-            Assert.Equal("p", settings.Password);
+            Assert.Equal(" p ", settings.Password);
+
+            Assert.True(settings.LoadFromXmlNode(Node("<c Protocol='ssh' ServerName='host/repo.git' Login='' />"), out error), error);
+            Assert.Equal("ssh://git@host/repo.git/", settings.LongServerName);
 
             Assert.True(settings.LoadFromXmlNode(Node("<c Protocol='http' ServerName='host' Port='8080' Path='/r' Login='' />"), out error), error);
             Assert.Equal("http://host:8080/r/", settings.LongServerName);
@@ -94,6 +99,8 @@ namespace JALMENIA.SourceControl.Tests
             Assert.Equal("srv", settings.ServerName);
             Assert.Equal(string.Empty, settings.Port);
 
+            Provider.Data.Username = "user";
+            Provider.Data.Password = "s3cret";
             var text = new StringBuilder();
             using (var writer = XmlWriter.Create(text))
             {
@@ -107,6 +114,8 @@ namespace JALMENIA.SourceControl.Tests
             Assert.Equal(Work, loaded.LocalRepositoryPath);
             Assert.Equal("master", loaded.CurrentBranch);
             Assert.True(loaded.HasRemoteRepository);
+            Assert.DoesNotContain("s3cret", text.ToString());
+            Assert.Equal("s3cret", loaded.Password);
             Assert.Equal("git", Node(text.ToString()).Attributes["name"].Value);
         }
 
@@ -183,6 +192,12 @@ namespace JALMENIA.SourceControl.Tests
                 Assert.Equal("https", Provider.Data.Protocol);
                 Assert.Equal("https://h/r.git/", TestUtil.Find<TextBox>(control, "textPreview").Text);
             }
+            Provider.Data.LoadFromXmlNode(Node("<c Protocol='git' ServerName='h' Path='r.git' LocalRepo='" + Work + "' Branch='master' HasRemote='1' Login='' />"), out error);
+            using (var control = Provider.CreateSettingsControl())
+            {
+                Assert.Equal("git", Provider.Data.Protocol);
+                Assert.Equal("git://h/r.git/", TestUtil.Find<TextBox>(control, "textPreview").Text);
+            }
         }
 
         [Fact]
@@ -219,8 +234,8 @@ namespace JALMENIA.SourceControl.Tests
             Assert.Equal("master", Provider.Client.GetCurrentBranch(out error));
             Assert.Equal(Git(Work, "rev-parse --short HEAD").Trim(), Provider.Client.GetLastRevision(out error));
             Assert.Equal(Work, Provider.Client.GetRootFolder(out error));
-            Assert.Equal(new[] { "master", "x" }, Provider.Client.GetLocalBranches(out error).OrderBy(s => s).ToArray());
-            Assert.True(Provider.Client.IsBranch("master", out error));
+            Assert.Equal(new[] { "feature/x", "master" }, Provider.Client.GetLocalBranches(out error).OrderBy(s => s).ToArray());
+            Assert.True(Provider.Client.IsBranch("feature/x", out error));
             Assert.False(Provider.Client.IsBranch("nope", out error));
         }
 
@@ -242,6 +257,16 @@ namespace JALMENIA.SourceControl.Tests
             string error;
             Assert.True(Provider.Client.AddFiles("new.txt", out error), error);
             Assert.Equal("A  new.txt", Git(Work, "status --porcelain").Trim());
+
+            // A warning for each of many files fills the error pipe while git still runs.
+            Git(Work, "config core.autocrlf true");
+            Directory.CreateDirectory(Path.Combine(Work, "many"));
+            for (int i = 0; i < 1000; i++)
+                File.WriteAllText(Path.Combine(Work, "many", "f" + i + ".txt"), "line\n");
+            var add = System.Threading.Tasks.Task.Run(() => Provider.Client.AddFiles("many", out error));
+            Assert.True(add.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Contains("LF will be replaced by CRLF", error);
+            Assert.Equal(1001, Git(Work, "diff --cached --name-only").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
         }
 
         [Fact]
@@ -345,6 +370,14 @@ namespace JALMENIA.SourceControl.Tests
             Assert.True(Provider.Client.Download("a.txt", target, VersionFilter.ChangeSet, first, true, out error), error);
             Assert.Equal("old", File.ReadAllText(Path.Combine(target, "a.txt")));
 
+            // A version that does not resolve downloads nothing.
+            File.Delete(Path.Combine(target, "a.txt"));
+            Assert.False(Provider.Client.Download("a.txt", target, VersionFilter.Label, "nope", true, out error));
+            Assert.Contains("nope", error);
+            Assert.False(Provider.Client.Download("a.txt", target, VersionFilter.Date, new DateTime(2000, 1, 1), true, out error));
+            Assert.Equal("There is no version before 2000-01-01 00:00:00.", error);
+            Assert.False(File.Exists(Path.Combine(target, "a.txt")));
+
             Provider.Data.LocalRepositoryPath = TestUtil.NewDir();
             Assert.False(Provider.Client.Download("a.txt", target, VersionFilter.ChangeSet, first, true, out error));
             Assert.Contains("not a git repository", error);
@@ -359,6 +392,8 @@ namespace JALMENIA.SourceControl.Tests
             Assert.True(Provider.Client.Checkout(".", VersionFilter.ChangeSet, first, out error), error);
             Assert.Equal(first, Git(Work, "rev-parse HEAD").Trim());
             Assert.Equal("old", File.ReadAllText(Path.Combine(Work, "a.txt")));
+            Assert.False(Provider.Client.Checkout(".", VersionFilter.Label, "nope", out error));
+            Assert.Contains("nope", error);
         }
 
         [Fact]
@@ -400,6 +435,50 @@ namespace JALMENIA.SourceControl.Tests
             Assert.False(Provider.Client.Push("http://127.0.0.1:1/repo/", out error));
             Assert.Contains("127.0.0.1:1/repo", error);
             Assert.DoesNotContain("s3cret", error);
+
+            // A server that asks for a login gets the password, which git's command line does not hold.
+            Provider.Data.Password = "p@ss word";
+            string argsFile = Path.Combine(Work, "args.txt");
+            string wrapper = Path.Combine(TestUtil.NewDir(), "git.sh");
+            File.WriteAllText(wrapper, "#!/bin/sh\nprintf '%s\\n' \"$@\" > '" + argsFile + "'\nexec git \"$@\"\n");
+            TestUtil.Run("chmod", "+x \"" + wrapper + "\"", Work);
+            GitClient.UtilExe = wrapper;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var logins = new System.Collections.Concurrent.ConcurrentBag<string>();
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                server.Start();
+                server.BeginGetContext(OnRequest, Tuple.Create(server, logins));
+                Assert.False(Provider.Client.Push("http://127.0.0.1:" + port + "/repo/", out error));
+            }
+            Assert.Contains("user:p@ss word", logins);
+            Assert.DoesNotContain(File.ReadAllLines(argsFile), arg => arg.Contains("p@ss"));
+        }
+
+        /// <summary>Asks for a login until one with a password comes, which it keeps and refuses.</summary>
+        static void OnRequest(IAsyncResult result)
+        {
+            var state = (Tuple<HttpListener, System.Collections.Concurrent.ConcurrentBag<string>>)result.AsyncState;
+            HttpListenerContext context;
+            try
+            {
+                context = state.Item1.EndGetContext(result);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            state.Item1.BeginGetContext(OnRequest, state);
+            string header = context.Request.Headers["Authorization"];
+            string login = header == null ? string.Empty : Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring("Basic ".Length)));
+            state.Item2.Add(login);
+            context.Response.StatusCode = login.EndsWith(":") || login.Length == 0 ? 401 : 403;
+            context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"repo\"");
+            context.Response.Close();
         }
 
         [Fact]
@@ -426,7 +505,7 @@ namespace JALMENIA.SourceControl.Tests
             Provider.SetProxy(true, "proxy.local", "3128", "pu", "p@ss");
             Provider.Data.LongServerName = "https://host/repo/";
             Provider.Client.Push(Provider.Data.LongServerName, out error);
-            Assert.Equal(new[] { "-c", "http.proxy=http://pu:p%40ss@proxy.local:3128", "push", "https://:@host/repo", "master" }, File.ReadAllLines(argsFile));
+            Assert.Equal(new[] { "-c", "http.proxy=http://pu:p%40ss@proxy.local:3128", "push", "https://@host/repo", "master" }, File.ReadAllLines(argsFile));
 
             Provider.Data.LongServerName = "file:///srv/repo";
             Provider.Client.Push(Provider.Data.LongServerName, out error);
