@@ -119,11 +119,12 @@ namespace JALMENIA.SourceControl.SVN
             try
             {
                 prs.Start();
-                // Standard output is read to the end before WaitForExit. If the child filled the
-                // pipe while the parent waited, neither could go on.
+                // Standard error is read in the background while standard output is read to the
+                // end before WaitForExit, so the child never waits on a full pipe.
+                var errorReader = prs.StandardError.ReadToEndAsync();
                 string result = prs.StandardOutput.ReadToEnd();
                 prs.WaitForExit();
-                sError = prs.StandardError.ReadToEnd();
+                sError = errorReader.Result;
                 prs.Close();
 
                 if (!string.IsNullOrEmpty(sError))
@@ -251,15 +252,7 @@ namespace JALMENIA.SourceControl.SVN
         /// <returns></returns>
         public XmlDocument status(string sourcePath, out string sError)
         {
-            // Only repository URLs are percent-encoded. A local working-copy path is passed as it
-            // is, because encoding would change the file name.
-            if (sourcePath.StartsWith("http", StringComparison.InvariantCultureIgnoreCase) ||
-                sourcePath.StartsWith("svn", StringComparison.InvariantCultureIgnoreCase) ||
-                sourcePath.StartsWith("file", StringComparison.InvariantCultureIgnoreCase))
-            {
-                sourcePath = NeedEscapePath(sourcePath) ? EscapePath(sourcePath) : sourcePath;
-            }
-
+            sourcePath = EscapeTarget(sourcePath);
             string sParams = Provider.GetCmdLine("Subversion\\Commands","status", " status \"%1\" ", EscapeForQuotes(sourcePath));
             return Execute(sParams, out sError);
         }
@@ -314,7 +307,7 @@ namespace JALMENIA.SourceControl.SVN
         /// <returns></returns>
         public bool Lock(string sourceFile, out string sError)
         {
-            sourceFile = NeedEscapePath(sourceFile) ? EscapePath(sourceFile) : sourceFile;
+            sourceFile = EscapeTarget(sourceFile);
             string sParams = Provider.GetCmdLine("Subversion\\Commands","lock"," lock \"%1\" ", EscapeForQuotes(sourceFile));
             Execute(sParams, false, out sError);
 
@@ -328,7 +321,7 @@ namespace JALMENIA.SourceControl.SVN
         /// <returns></returns>
         public bool UnLock(string sourceFile, out string sError)
         {
-            sourceFile = NeedEscapePath(sourceFile) ? EscapePath(sourceFile) : sourceFile;
+            sourceFile = EscapeTarget(sourceFile);
             string sParams = Provider.GetCmdLine("Subversion\\Commands", "unlock", " unlock \"%1\" ", EscapeForQuotes(sourceFile));
             Execute(sParams, false, out sError);
 
@@ -414,6 +407,20 @@ namespace JALMENIA.SourceControl.SVN
         private bool NeedEscapePath(string file)
         {
             return file.IndexOfAny(NeedEscapePathChars) != -1;
+        }
+
+        private string EscapeTarget(string sourcePath)
+        {
+            // Only repository URLs are percent-encoded. A local working-copy path is passed as it
+            // is, because encoding would change the file name.
+            if (sourcePath.StartsWith("http", StringComparison.InvariantCultureIgnoreCase) ||
+                sourcePath.StartsWith("svn", StringComparison.InvariantCultureIgnoreCase) ||
+                sourcePath.StartsWith("file", StringComparison.InvariantCultureIgnoreCase))
+            {
+                return NeedEscapePath(sourcePath) ? EscapePath(sourcePath) : sourcePath;
+            }
+            // A last '@' makes svn read any other '@' as part of the name, not as a peg revision.
+            return sourcePath.Contains("@") ? sourcePath + "@" : sourcePath;
         }
 
         private string EscapePath(string file)

@@ -137,6 +137,16 @@ namespace JALMENIA.SourceControl.Tests
             var log = new XmlDocument();
             log.LoadXml(Svn("log --xml -l 1 " + Trunk, Wc));
             Assert.Equal(message, log.SelectSingleNode("/log/logentry/msg").InnerText);
+
+            // A hook's refusal longer than the error pipe holds comes back whole.
+            string hook = Path.Combine(Root.Substring("file://".Length), "hooks", "pre-commit");
+            File.WriteAllText(hook, "#!/bin/sh\nfor i in $(seq 1 2000); do echo \"line $i: the change breaks the policy\" >&2; done\nexit 1\n");
+            TestUtil.Run("chmod", "+x \"" + hook + "\"", Wc);
+            File.WriteAllText(Path.Combine(Wc, "a.txt"), "four");
+            var commit = System.Threading.Tasks.Task.Run(() => Provider.Client.CheckIn(Wc, "refused", out error));
+            Assert.True(commit.Wait(TimeSpan.FromSeconds(60)));
+            Assert.False(commit.Result);
+            Assert.Contains("line 2000: the change breaks the policy", error);
         }
 
         [Fact]
