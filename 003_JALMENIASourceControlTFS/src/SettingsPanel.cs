@@ -69,7 +69,7 @@ namespace JALMENIA.SourceControl.TFS
 
         private void textPassword_TextChanged(object sender, EventArgs e)
         {
-            Data.Password = textPassword.Text.Trim();
+            Data.Password = textPassword.Text;
         }
         private void textDomain_TextChanged(object sender, EventArgs e)
         {

@@ -50,7 +50,7 @@ namespace JALMENIA.SourceControl.TFS
         { get { return 1; } }
         ///The get should be fully recursive.
         public static int Full
-        { get { return 2; } }
+        { get { return 120; } }
     }
 
     /*

@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
@@ -175,7 +177,7 @@ namespace JALMENIA.SourceControl.TFS
         this.UserName = attr.InnerText;
         attr = initNode.Attributes["Password"];
         if (attr != null)
-          this.Password = attr.InnerText;
+          this.Password = UnprotectPassword(attr.InnerText);
         attr = initNode.Attributes["Domain"];
         if (attr != null)
           this.Domain = attr.InnerText;
@@ -228,11 +230,41 @@ namespace JALMENIA.SourceControl.TFS
       writer.WriteAttributeString("Path", this.PathOnServer);
       writer.WriteAttributeString("UseLogin", this.UseLogin.ToString());
       writer.WriteAttributeString("Login", this.UserName);
-      writer.WriteAttributeString("Password", this.Password);
+      writer.WriteAttributeString("Password", ProtectPassword(this.Password));
       writer.WriteAttributeString("Domain", this.Domain);
       writer.WriteAttributeString("HasExistingWorkspace", this.HasExistingWorkspace.ToString());
       writer.WriteAttributeString("WorkspaceName", this.WorkspaceName);
       writer.WriteAttributeString("name", name);
+    }
+
+    /// <summary>
+    /// The password encrypted for the current user, in base64, as the settings keep it
+    /// </summary>
+    static string ProtectPassword(string password)
+    {
+      if (string.IsNullOrEmpty(password))
+        return password;
+      return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
+    }
+
+    /// <summary>
+    /// The password from ProtectPassword's text; any other text, as settings saved with the plain
+    /// password hold, is the password itself
+    /// </summary>
+    static string UnprotectPassword(string text)
+    {
+      try
+      {
+        return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
+      }
+      catch (FormatException)
+      {
+        return text;
+      }
+      catch (CryptographicException)
+      {
+        return text;
+      }
     }
   }
 }

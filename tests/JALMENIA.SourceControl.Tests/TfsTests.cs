@@ -100,6 +100,7 @@ namespace JALMENIA.SourceControl.Tests
             Assert.True(loaded.LoadFromXmlNode(Node(text.ToString()), out error), error);
             Assert.Equal(settings.RepositoryURI, loaded.RepositoryURI);
             Assert.Equal(new[] { "u", "p", "d", "ws" }, new[] { loaded.UserName, loaded.Password, loaded.Domain, loaded.WorkspaceName });
+            Assert.DoesNotContain("Password=\"p\"", text.ToString());
             Assert.True(loaded.UseLogin && loaded.HasExistingWorkspace);
 
             Assert.True(loaded.LoadFromXmlNode(Node("<c ServerName='srv' Protocol='http' Port='' Path='' />"), out error) == false);

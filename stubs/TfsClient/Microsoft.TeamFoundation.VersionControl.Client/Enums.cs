@@ -1,10 +1,10 @@
 // Stand-in for Microsoft's TFS client library Microsoft.TeamFoundation.VersionControl.Client: its
-// enumerations, with the int values that the TFS part's wrappers pass for them.
+// enumerations, with the client's own int values, which the TFS part's wrappers pass for them.
 using System;
 
 namespace Microsoft.TeamFoundation.VersionControl.Client
 {
-    public enum RecursionType { None = 0, OneLevel = 1, Full = 2 }
+    public enum RecursionType { None = 0, OneLevel = 1, Full = 120 }
 
     public enum DeletedState { NonDeleted = 0, Deleted = 1, Any = 2 }
 

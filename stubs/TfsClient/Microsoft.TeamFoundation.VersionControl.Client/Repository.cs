@@ -76,7 +76,9 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             {
                 case RecursionType.None: return below.Length == 0;
                 case RecursionType.OneLevel: return below.IndexOf('/') < 0;
-                default: return true;
+                case RecursionType.Full: return true;
+                // As the client's serializer does, a number that names no recursion is refused.
+                default: throw new InvalidOperationException("'" + (int)recursion + "' is not a valid value for RecursionType.");
             }
         }
 
