@@ -1,447 +1,386 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using System.Runtime.CompilerServices;
+
 namespace JALMENIA.SourceControl.Git
 {
-	partial class GitConnectionSettingsControl
+	/// <summary>
+	/// User Control for GitConnectionSettings. 
+	/// Required for compact entering or editing information about project From Git.
+	/// </summary>
+	public partial class GitConnectionSettingsControl : UserControl
 	{
+		public event EventHandler NeedRefreshBranches;
+		public event EventHandler<NeedValidateSettingsArgs> NeedValidateSettings;
 		/// <summary>
-		/// Required designer variable.
+		/// Null until UpdateView runs; every change handler writes into it, so UpdateView must be
+		/// called before the control receives input.
 		/// </summary>
-		private System.ComponentModel.IContainer components = null;
+		GitConnectionSettings Data;
 
-		/// <summary>
-		/// Clean up any resources being used.
-		/// </summary>
-		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-		protected override void Dispose(bool disposing)
+		public GitConnectionSettingsControl()
 		{
-			// components holds only non-control designer components; child controls are disposed
-			// by base.Dispose through the Controls collection.
-			if (disposing && (components != null))
-			{
-				components.Dispose();
+			InitializeComponent();
+
+			// Handlers are attached after InitializeComponent, so designer defaults such as
+			// radioHttp being checked never reach the still-null Data.
+			buttonLocalRepositoryBrowse.Click += buttonLocalRepositoryBrowse_Click;
+			cbRemoteRepository.CheckedChanged += cbRemoteRepository_CheckedChanged;
+			textPort.KeyPress += textPort_KeyPress;
+			// CheckedChanged fires on both checking and unchecking, so this one handler also
+			// covers leaving the file protocol; it refreshes the preview itself.
+			radioFile.CheckedChanged += radioProtocol_CheckedChanged;
+			buttonBrowse.Click += buttonBrowse_Click;
+			foreach (Control control in new Control[] { textServerName, textPort, textPath }) {
+				control.TextChanged += ConnectionParameters_Changed;
 			}
-			base.Dispose(disposing);
+			radioHttp.CheckedChanged += ConnectionParameters_Changed;
+			radioHttps.CheckedChanged += ConnectionParameters_Changed;
+			radioGit.CheckedChanged += ConnectionParameters_Changed;
+			radioSsh.CheckedChanged += ConnectionParameters_Changed;
+
+			comboBranch.DropDown += OnNeedRefreshBranches;
+
+			textLogin.TextChanged += textLogin_TextChanged;			
+			textPwd.TextChanged += textPwd_TextChanged;
+			comboBranch.SelectedValueChanged += comboBranch_SelectedValueChanged;
+
+			textPort.TextChanged += textPort_TextChanged;
+			textPath.TextChanged += textPath_TextChanged;
+			textServerName.TextChanged += textServerName_TextChanged;
+  
 		}
 
-		#region Component Designer generated code
-
-		/// <summary>
-		/// Required method for Designer support - do not modify
-		/// the contents of this method with the code editor.
-		/// </summary>
-		private void InitializeComponent()
+		void textPort_TextChanged(object sender, EventArgs e)
 		{
-			this.groupParams = new System.Windows.Forms.GroupBox();
-			this.labelLogin = new System.Windows.Forms.Label();
-			this.textLogin = new System.Windows.Forms.TextBox();
-			this.labelPwd = new System.Windows.Forms.Label();
-			this.textPwd = new System.Windows.Forms.TextBox();
-			this.labelPreview = new System.Windows.Forms.Label();
-			this.textPreview = new System.Windows.Forms.TextBox();
-			this.radioHttps = new System.Windows.Forms.RadioButton();
-			this.radioHttp = new System.Windows.Forms.RadioButton();
-			this.radioGit = new System.Windows.Forms.RadioButton();
-			this.radioSsh = new System.Windows.Forms.RadioButton();
-			this.radioFile = new System.Windows.Forms.RadioButton();
-			this.labelProtocol = new System.Windows.Forms.Label();
-			this.labelPath = new System.Windows.Forms.Label();
-			this.textPath = new System.Windows.Forms.TextBox();
-			this.textPort = new System.Windows.Forms.TextBox();
-			this.labelPort = new System.Windows.Forms.Label();
-			this.textServerName = new System.Windows.Forms.TextBox();
-			this.labelServerName = new System.Windows.Forms.Label();
-			this.buttonBrowse = new System.Windows.Forms.Button();
-			this.textLocalRepositoryPath = new System.Windows.Forms.TextBox();
-			this.buttonLocalRepositoryBrowse = new System.Windows.Forms.Button();
-			this.labelLocalRepositoryPath = new System.Windows.Forms.Label();
-			this.cbRemoteRepository = new System.Windows.Forms.CheckBox();
-			this.labelCurrentBranch = new System.Windows.Forms.Label();
-			this.comboBranch = new System.Windows.Forms.ComboBox();
-			this.panelBody = new System.Windows.Forms.Panel();
-			this.groupParams.SuspendLayout();
-			this.panelBody.SuspendLayout();
-			this.SuspendLayout();
-			// 
-			// groupParams
-			// 
-			this.groupParams.Controls.Add(this.labelLogin);
-			this.groupParams.Controls.Add(this.textLogin);
-			this.groupParams.Controls.Add(this.labelPwd);
-			this.groupParams.Controls.Add(this.textPwd);
-			this.groupParams.Controls.Add(this.labelPreview);
-			this.groupParams.Controls.Add(this.textPreview);
-			this.groupParams.Controls.Add(this.radioHttps);
-			this.groupParams.Controls.Add(this.radioHttp);
-			this.groupParams.Controls.Add(this.radioGit);
-			this.groupParams.Controls.Add(this.radioSsh);
-			this.groupParams.Controls.Add(this.radioFile);
-			this.groupParams.Controls.Add(this.labelProtocol);
-			this.groupParams.Controls.Add(this.labelPath);
-			this.groupParams.Controls.Add(this.textPath);
-			this.groupParams.Controls.Add(this.textPort);
-			this.groupParams.Controls.Add(this.labelPort);
-			this.groupParams.Controls.Add(this.textServerName);
-			this.groupParams.Controls.Add(this.labelServerName);
-			this.groupParams.Controls.Add(this.buttonBrowse);
-			this.groupParams.Controls.Add(this.textLocalRepositoryPath);
-			this.groupParams.Controls.Add(this.buttonLocalRepositoryBrowse);
-			this.groupParams.Controls.Add(this.labelLocalRepositoryPath);
-			this.groupParams.Controls.Add(this.cbRemoteRepository);
-			this.groupParams.Controls.Add(this.labelCurrentBranch);
-			this.groupParams.Controls.Add(this.comboBranch);
-			this.groupParams.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.groupParams.Location = new System.Drawing.Point(0, 0);
-			this.groupParams.Name = "groupParams";
-			this.groupParams.Size = new System.Drawing.Size(512, 280);
-			this.groupParams.TabIndex = 22;
-			this.groupParams.TabStop = false;
-			this.groupParams.Text = "Connection Details";
-			// 
-			// labelLogin
-			// 
-			this.labelLogin.AutoSize = true;
-			this.labelLogin.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelLogin.Location = new System.Drawing.Point(15, 202);
-			this.labelLogin.Name = "labelLogin";
-			this.labelLogin.Size = new System.Drawing.Size(55, 13);
-			this.labelLogin.TabIndex = 16;
-			this.labelLogin.Text = "&Username";
-			// 
-			// textLogin
-			// 
-			this.textLogin.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.textLogin.Enabled = false;
-			this.textLogin.Location = new System.Drawing.Point(91, 199);
-			this.textLogin.Name = "textLogin";
-			this.textLogin.Size = new System.Drawing.Size(404, 20);
-			this.textLogin.TabIndex = 17;
-			// 
-			// labelPwd
-			// 
-			this.labelPwd.AutoSize = true;
-			this.labelPwd.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelPwd.Location = new System.Drawing.Point(15, 227);
-			this.labelPwd.Name = "labelPwd";
-			this.labelPwd.Size = new System.Drawing.Size(53, 13);
-			this.labelPwd.TabIndex = 18;
-			this.labelPwd.Text = "Password";
-			// 
-			// textPwd
-			// 
-			this.textPwd.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.textPwd.Enabled = false;
-			this.textPwd.Location = new System.Drawing.Point(91, 224);
-			this.textPwd.Name = "textPwd";
-			this.textPwd.PasswordChar = '*';
-			this.textPwd.Size = new System.Drawing.Size(404, 20);
-			this.textPwd.TabIndex = 19;
-			// 
-			// labelPreview
-			// 
-			this.labelPreview.AutoSize = true;
-			this.labelPreview.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelPreview.Location = new System.Drawing.Point(15, 252);
-			this.labelPreview.Name = "labelPreview";
-			this.labelPreview.Size = new System.Drawing.Size(48, 13);
-			this.labelPreview.TabIndex = 20;
-			this.labelPreview.Text = "Preview:";
-			// 
-			// textPreview
-			// 
-			this.textPreview.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.textPreview.Location = new System.Drawing.Point(91, 249);
-			this.textPreview.Name = "textPreview";
-			this.textPreview.ReadOnly = true;
-			this.textPreview.Size = new System.Drawing.Size(404, 20);
-			this.textPreview.TabIndex = 21;
-			// 
-			// radioHttps
-			// 
-			this.radioHttps.AutoSize = true;
-			this.radioHttps.Enabled = false;
-			this.radioHttps.Location = new System.Drawing.Point(148, 100);
-			this.radioHttps.Name = "radioHttps";
-			this.radioHttps.Size = new System.Drawing.Size(48, 17);
-			this.radioHttps.TabIndex = 6;
-			this.radioHttps.TabStop = true;
-			this.radioHttps.Text = "https";
-			this.radioHttps.UseVisualStyleBackColor = true;
-			// 
-			// radioHttp
-			// 
-			this.radioHttp.AutoSize = true;
-			this.radioHttp.Checked = true;
-			this.radioHttp.Enabled = false;
-			this.radioHttp.Location = new System.Drawing.Point(91, 100);
-			this.radioHttp.Name = "radioHttp";
-			this.radioHttp.Size = new System.Drawing.Size(43, 17);
-			this.radioHttp.TabIndex = 5;
-			this.radioHttp.TabStop = true;
-			this.radioHttp.Text = "http";
-			this.radioHttp.UseVisualStyleBackColor = true;
-			// 
-			// radioGit
-			// 
-			this.radioGit.AutoSize = true;
-			this.radioGit.Enabled = false;
-			this.radioGit.Location = new System.Drawing.Point(312, 100);
-			this.radioGit.Name = "radioGit";
-			this.radioGit.Size = new System.Drawing.Size(36, 17);
-			this.radioGit.TabIndex = 7;
-			this.radioGit.TabStop = true;
-			this.radioGit.Text = "git";
-			this.radioGit.UseVisualStyleBackColor = true;
-			this.radioGit.Visible = false;
-			// 
-			// radioSsh
-			// 
-			this.radioSsh.AutoSize = true;
-			this.radioSsh.Enabled = false;
-			this.radioSsh.Location = new System.Drawing.Point(261, 100);
-			this.radioSsh.Name = "radioSsh";
-			this.radioSsh.Size = new System.Drawing.Size(41, 17);
-			this.radioSsh.TabIndex = 8;
-			this.radioSsh.TabStop = true;
-			this.radioSsh.Text = "ssh";
-			this.radioSsh.UseVisualStyleBackColor = true;
-			this.radioSsh.Visible = false;
-			// 
-			// radioFile
-			// 
-			this.radioFile.AutoSize = true;
-			this.radioFile.Enabled = false;
-			this.radioFile.Location = new System.Drawing.Point(210, 100);
-			this.radioFile.Name = "radioFile";
-			this.radioFile.Size = new System.Drawing.Size(38, 17);
-			this.radioFile.TabIndex = 9;
-			this.radioFile.TabStop = true;
-			this.radioFile.Text = "file";
-			this.radioFile.UseVisualStyleBackColor = true;
-			// 
-			// labelProtocol
-			// 
-			this.labelProtocol.AutoSize = true;
-			this.labelProtocol.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelProtocol.Location = new System.Drawing.Point(15, 102);
-			this.labelProtocol.Name = "labelProtocol";
-			this.labelProtocol.Size = new System.Drawing.Size(46, 13);
-			this.labelProtocol.TabIndex = 31;
-			this.labelProtocol.Text = "Pro&tocol";
-			// 
-			// labelPath
-			// 
-			this.labelPath.AutoSize = true;
-			this.labelPath.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelPath.Location = new System.Drawing.Point(15, 177);
-			this.labelPath.Name = "labelPath";
-			this.labelPath.Size = new System.Drawing.Size(29, 13);
-			this.labelPath.TabIndex = 14;
-			this.labelPath.Text = "&Path";
-			// 
-			// textPath
-			// 
-			this.textPath.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.textPath.Enabled = false;
-			this.textPath.Location = new System.Drawing.Point(91, 174);
-			this.textPath.Name = "textPath";
-			this.textPath.Size = new System.Drawing.Size(404, 20);
-			this.textPath.TabIndex = 15;
-			// 
-			// textPort
-			// 
-			this.textPort.Enabled = false;
-			this.textPort.Location = new System.Drawing.Point(91, 149);
-			this.textPort.Name = "textPort";
-			this.textPort.Size = new System.Drawing.Size(45, 20);
-			this.textPort.TabIndex = 11;
-			// 
-			// labelPort
-			// 
-			this.labelPort.AutoSize = true;
-			this.labelPort.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelPort.Location = new System.Drawing.Point(15, 152);
-			this.labelPort.Name = "labelPort";
-			this.labelPort.Size = new System.Drawing.Size(64, 13);
-			this.labelPort.TabIndex = 29;
-			this.labelPort.Text = "Port &number";
-			// 
-			// textServerName
-			// 
-			this.textServerName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.textServerName.Enabled = false;
-			this.textServerName.Location = new System.Drawing.Point(91, 124);
-			this.textServerName.Name = "textServerName";
-			this.textServerName.Size = new System.Drawing.Size(404, 20);
-			this.textServerName.TabIndex = 10;
-			// 
-			// labelServerName
-			// 
-			this.labelServerName.AutoSize = true;
-			this.labelServerName.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelServerName.Location = new System.Drawing.Point(15, 127);
-			this.labelServerName.Name = "labelServerName";
-			this.labelServerName.Size = new System.Drawing.Size(67, 13);
-			this.labelServerName.TabIndex = 40;
-			this.labelServerName.Text = "&Server name";
-			// 
-			// buttonBrowse
-			// 
-			this.buttonBrowse.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.buttonBrowse.Location = new System.Drawing.Point(446, 123);
-			this.buttonBrowse.Name = "buttonBrowse";
-			this.buttonBrowse.Size = new System.Drawing.Size(23, 21);
-			this.buttonBrowse.TabIndex = 13;
-			this.buttonBrowse.Text = "...";
-			this.buttonBrowse.UseVisualStyleBackColor = true;
-			this.buttonBrowse.Visible = false;
-			// 
-			// textLocalRepositoryPath
-			// 
-			this.textLocalRepositoryPath.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.textLocalRepositoryPath.Enabled = false;
-			this.textLocalRepositoryPath.Location = new System.Drawing.Point(101, 20);
-			this.textLocalRepositoryPath.Name = "textLocalRepositoryPath";
-			this.textLocalRepositoryPath.Size = new System.Drawing.Size(365, 20);
-			this.textLocalRepositoryPath.TabIndex = 0;
-			// 
-			// buttonLocalRepositoryBrowse
-			// 
-			this.buttonLocalRepositoryBrowse.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.buttonLocalRepositoryBrowse.Location = new System.Drawing.Point(472, 20);
-			this.buttonLocalRepositoryBrowse.Name = "buttonLocalRepositoryBrowse";
-			this.buttonLocalRepositoryBrowse.Size = new System.Drawing.Size(23, 21);
-			this.buttonLocalRepositoryBrowse.TabIndex = 1;
-			this.buttonLocalRepositoryBrowse.Text = "...";
-			this.buttonLocalRepositoryBrowse.UseVisualStyleBackColor = true;
-			// 
-			// labelLocalRepositoryPath
-			// 
-			this.labelLocalRepositoryPath.AutoSize = true;
-			this.labelLocalRepositoryPath.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.labelLocalRepositoryPath.Location = new System.Drawing.Point(15, 23);
-			this.labelLocalRepositoryPath.Name = "labelLocalRepositoryPath";
-			this.labelLocalRepositoryPath.Size = new System.Drawing.Size(81, 13);
-			this.labelLocalRepositoryPath.TabIndex = 2;
-			this.labelLocalRepositoryPath.Text = "&Local repository";
-			// 
-			// cbRemoteRepository
-			// 
-			this.cbRemoteRepository.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.cbRemoteRepository.Location = new System.Drawing.Point(15, 76);
-			this.cbRemoteRepository.Name = "cbRemoteRepository";
-			this.cbRemoteRepository.Size = new System.Drawing.Size(294, 21);
-			this.cbRemoteRepository.TabIndex = 4;
-			this.cbRemoteRepository.Text = "Use re&mote  repository";
-			// 
-			// labelCurrentBranch
-			// 
-			this.labelCurrentBranch.Location = new System.Drawing.Point(15, 55);
-			this.labelCurrentBranch.Name = "labelCurrentBranch";
-			this.labelCurrentBranch.Size = new System.Drawing.Size(60, 16);
-			this.labelCurrentBranch.TabIndex = 32;
-			this.labelCurrentBranch.Text = "&Branch";
-			// 
-			// comboBranch
-			// 
-			this.comboBranch.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
-			this.comboBranch.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBranch.Location = new System.Drawing.Point(91, 53);
-			this.comboBranch.Name = "comboBranch";
-			this.comboBranch.Size = new System.Drawing.Size(404, 21);
-			this.comboBranch.TabIndex = 3;
-			// 
-			// panelBody
-			// 
-			this.panelBody.Controls.Add(this.groupParams);
-			this.panelBody.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.panelBody.Location = new System.Drawing.Point(0, 0);
-			this.panelBody.Name = "panelBody";
-			this.panelBody.Size = new System.Drawing.Size(512, 280);
-			this.panelBody.TabIndex = 41;
-			// 
-			// GitConnectionSettingsControl
-			// 
-			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			this.Controls.Add(this.panelBody);
-			this.Name = "GitConnectionSettingsControl";
-			this.Size = new System.Drawing.Size(512, 280);
-			this.groupParams.ResumeLayout(false);
-			this.groupParams.PerformLayout();
-			this.panelBody.ResumeLayout(false);
-			this.ResumeLayout(false);
-
+			Data.Port = textPort.Text.Trim();
 		}
 
-		#endregion
+		void textPath_TextChanged(object sender, EventArgs e)
+		{
+			Data.RepoPath = textPath.Text.Trim();
+		}
 
-		private System.Windows.Forms.GroupBox groupParams;
+		void textServerName_TextChanged(object sender, EventArgs e)
+		{
+			Data.ServerName = textServerName.Text.Trim();
+		}
 
-		private System.Windows.Forms.Label labelLogin;
+		void textLogin_TextChanged(object sender, EventArgs e)
+		{
+			Data.Username = textLogin.Text.Trim();
+		}
 
-		private System.Windows.Forms.TextBox textLogin;
+		void textPwd_TextChanged(object sender, EventArgs e)
+		{
+			Data.Password = textPwd.Text;
+		}
 
-		private System.Windows.Forms.Label labelPwd;
-
-		private System.Windows.Forms.TextBox textPwd;
-
-		private System.Windows.Forms.Label labelPreview;
-
-		private System.Windows.Forms.TextBox textPreview;
-
-		private System.Windows.Forms.RadioButton radioHttps;
-
-		private System.Windows.Forms.RadioButton radioHttp;
-
-		private System.Windows.Forms.RadioButton radioGit;
-
-		private System.Windows.Forms.RadioButton radioSsh;
-
-		private System.Windows.Forms.RadioButton radioFile;
-
-		private System.Windows.Forms.Label labelProtocol;
-
-		private System.Windows.Forms.Label labelPath;
-
-		private System.Windows.Forms.TextBox textPath;
-
-		private System.Windows.Forms.TextBox textPort;
-
-		private System.Windows.Forms.Label labelPort;
-
-		private System.Windows.Forms.TextBox textServerName;
-
-		private System.Windows.Forms.Label labelServerName;
-
-		private System.Windows.Forms.Button buttonBrowse;
-
-		private System.Windows.Forms.TextBox textLocalRepositoryPath;
-
-		private System.Windows.Forms.Button buttonLocalRepositoryBrowse;
-
-		private System.Windows.Forms.Label labelLocalRepositoryPath;
+		void OnNeedRefreshBranches(object sender, EventArgs e)
+		{
+			if (NeedRefreshBranches != null) {
+				NeedRefreshBranches(this, EventArgs.Empty);
+			}
+		}
 
 		/// <summary>
-		/// Starts unchecked, so every remote field is created disabled to match; they are enabled
-		/// only in the CheckedChanged handler.
+		/// Update all UI controls using specified data
 		/// </summary>
-		private System.Windows.Forms.CheckBox cbRemoteRepository;
+		/// <param name="data">Data</param>
+		public void UpdateView(GitConnectionSettings data)
+		{
+			// Data must be set first: assigning the controls below raises their change handlers,
+			// which write trimmed values back into it.
+			Data = data;
 
-		private System.Windows.Forms.Label labelCurrentBranch;
+			//Fill local repository
+			textLocalRepositoryPath.Text = Data.LocalRepositoryPath;
+
+			//Set current branch name
+			if (Data.CurrentBranch != null) {
+				if (!comboBranch.Items.Contains(Data.CurrentBranch))
+					comboBranch.Items.Add(Data.CurrentBranch);
+
+				comboBranch.SelectedItem = Data.CurrentBranch;
+			}
+
+			// Checking the remote box writes the checked radio's protocol into Data, so the loaded one is kept here.
+			string protocol = Data.Protocol;
+
+			//Check remote repository
+			cbRemoteRepository.Checked = Data.HasRemoteRepository;
+
+			// Matching ignores case; a null or unknown protocol leaves the radio selection as it
+			// was.
+			if (String.Compare(protocol,"http",true) == 0)
+				radioHttp.Checked = true;
+			else if (String.Compare(protocol,"https",true) == 0)
+				radioHttps.Checked = true;
+			else if (String.Compare(protocol,"ssh",true) == 0)
+				radioSsh.Checked = true;
+			else if (String.Compare(protocol,"git",true) == 0)
+				radioGit.Checked = true;
+			else if (String.Compare(protocol,"file",true) == 0)
+				radioFile.Checked = true;
+
+			textServerName.Text = (Data.ServerName ?? string.Empty).Trim();
+			textPort.Text = Data.Port ?? string.Empty;
+			textPath.Text = Data.RepoPath ?? string.Empty;
+			textLogin.Text = Data.Username ?? string.Empty;
+			textPwd.Text = Data.Password ?? string.Empty;
+
+			UpdatePreview();
+		}
+
+		void buttonBrowse_Click(object sender, EventArgs e)
+		{
+			FolderBrowserDialog dialog = new FolderBrowserDialog();
+			dialog.ShowNewFolderButton = false;
+			dialog.Description = "Please specify a repository path.";
+
+			// For the file protocol the server name holds a folder path; the dialog starts there
+			// only if that folder exists.
+			string dir = Data.ServerName != null ?
+				Data.ServerName.Replace('/', '\\').Trim() : string.Empty;
+			if (!string.IsNullOrEmpty(dir) && Directory.Exists(dir))
+			{
+				dialog.SelectedPath = dir;
+			}
+
+			if (dialog.ShowDialog() == DialogResult.OK)
+			{
+				Data.ServerName = dialog.SelectedPath;
+				textServerName.Text = Data.ServerName;
+			}
+		}
+
+		void buttonLocalRepositoryBrowse_Click(object sender, EventArgs e)
+		{
+			FolderBrowserDialog dialog = new FolderBrowserDialog();
+			dialog.ShowNewFolderButton = false;
+			dialog.Description = "Please specify a local repository path.";
+
+			string dir = Data.LocalRepositoryPath != null ?
+				Data.LocalRepositoryPath.Replace('/', '\\').Trim() : string.Empty;
+			if (!string.IsNullOrEmpty(dir) && Directory.Exists(dir))
+			{
+				dialog.SelectedPath = dir;
+			}
+
+			if (dialog.ShowDialog() == DialogResult.OK)
+			{
+				string oldPath = Data.LocalRepositoryPath;
+				Data.LocalRepositoryPath = dialog.SelectedPath;
+				// Subscribers see the new path already in Data and may set Cancel to restore the
+				// old one; branches are refreshed either way.
+				var args = new NeedValidateSettingsArgs();
+				if(NeedValidateSettings != null)
+                {
+					NeedValidateSettings(sender, args);	
+                }
+				if(!args.Cancel)
+					textLocalRepositoryPath.Text = Data.LocalRepositoryPath;
+				else
+					Data.LocalRepositoryPath = oldPath;
+
+				if (NeedRefreshBranches != null)
+				{
+					NeedRefreshBranches(this, EventArgs.Empty);
+				}
+			}
+		}
+
+		void cbRemoteRepository_CheckedChanged(object sender, EventArgs e)
+		{
+			Data.HasRemoteRepository = cbRemoteRepository.Checked;
+			bool enable = Data.HasRemoteRepository;
+
+			textServerName.Enabled = enable;
+			radioHttp.Enabled = enable;
+			radioHttps.Enabled = enable;
+			radioGit.Enabled = enable;
+			radioSsh.Enabled = enable;
+			radioFile.Enabled = enable;
+			textLogin.Enabled = enable;
+			textPwd.Enabled = enable;
+			textPort.Enabled = enable;
+			textPath.Enabled = enable;
+
+			// The file protocol uses neither port nor path, so they stay disabled even with the
+			// remote repository on.
+			if (enable && radioFile.Checked)
+			{
+				textPort.Enabled = false;
+				textPath.Enabled = false;
+			}
+
+			UpdatePreview();
+		}
+
+		void radioProtocol_CheckedChanged(object sender, EventArgs e)
+		{
+			RadioButton radioButton = (RadioButton)sender;
+			if (radioFile.Checked)
+			{
+				// The server box gives up 35 px for the browse button, placed 10 px after it: with
+				// width 404 the box becomes 369 and the button starts at 91 + 369 + 10 = 470.
+				textServerName.Width = textPath.Width - 35;
+				labelServerName.Text = "&Repository";
+				textPort.Enabled = false;
+				textPath.Enabled = false;
+
+				buttonBrowse.Left = textServerName.Left + textServerName.Width + 10;
+				buttonBrowse.Visible = true;
+			}
+			else
+			{
+				textServerName.Width = textPath.Width;
+				labelServerName.Text = "&Server name";
+				textPort.Enabled = true;
+				textPath.Enabled = true;
+
+				buttonBrowse.Visible = false;
+			}
+
+			UpdatePreview();
+		}
+
+		private void textPort_KeyPress(object sender, KeyPressEventArgs e)
+		{
+			if (!(Char.IsDigit(e.KeyChar) || e.KeyChar == '\b'))
+				e.Handled = true;
+		}
+
+		private void ConnectionParameters_Changed(object sender, EventArgs e)
+		{
+			UpdatePreview();
+		}
+
+		private void UpdatePreview()
+		{
+			string output = string.Empty;
+
+			if (radioSsh.Checked)
+			{
+				Data.Protocol = "ssh";
+				output = "ssh://git@" + textServerName.Text;
+			}
+
+			if (radioGit.Checked)
+			{
+				Data.Protocol = "git";
+				output = "git://" + textServerName.Text;
+			}
+
+			if (radioHttp.Checked)
+			{
+				Data.Protocol = "http";
+				output = "http://" + textServerName.Text;
+			}
+
+			if (radioHttps.Checked)
+			{
+				Data.Protocol = "https";
+				output = "https://" + textServerName.Text;
+			}
+
+			if (radioFile.Checked)
+			{
+				Data.Protocol = "file";
+				output = "file:///" + textServerName.Text;
+			}
+			else
+			{
+				if (!string.IsNullOrEmpty(textPort.Text))
+					output = output + ":" + textPort.Text;
+				if (!string.IsNullOrEmpty(textPath.Text))
+					output = output + "/" + textPath.Text.Trim('/') + "/";
+			}
+
+			this.textPreview.Text = string.IsNullOrEmpty(textServerName.Text) ? "" : output;
+			Data.LongServerName = output.Trim();
+		}
 
 		/// <summary>
-		/// DropDownList accepts only entries already in Items, which is why UpdateView adds the
-		/// current branch before selecting it.
+		/// Fill combo box with current repository branches.
 		/// </summary>
-		private System.Windows.Forms.ComboBox comboBranch;
+		/// <param name="branches">List of branch names</param>
+		/// <remarks>Old saved item are preserved in list</remarks>
+		public void FillBranches(IEnumerable<string> branches)
+		{
+			var oldBranch = string.Empty;
+			if (comboBranch.SelectedItem != null)
+			{
+				oldBranch = comboBranch.SelectedItem.ToString();
+			}
 
-		private System.Windows.Forms.Panel panelBody;
+			comboBranch.Items.Clear();
+			foreach (var s in branches)
+			{
+				comboBranch.Items.Add(s);
+			}
+
+			// The previous branch is reselected only if the new list contains it; otherwise
+			// nothing is selected and Validate asks for a branch.
+			comboBranch.SelectedItem = oldBranch;
+		}
+
+		/// <summary>
+		/// Проверяет данные на пользовательском интерфейсе, 
+		/// на возможность создания пользователем проекта на сервере
+		/// </summary>
+		/// <param name="sError">If data can't be accepted .</param>
+		public bool Validate(out string sError)
+		{
+			sError = string.Empty;
+
+			if ((this.comboBranch.SelectedItem == null) || (this.comboBranch.Items.Count == 0))
+			{
+				sError = "Please specify a branch.";
+				return false;
+			}
+
+			if (cbRemoteRepository.Checked)
+			{
+				if (string.IsNullOrEmpty(this.textServerName.Text))
+				{
+					sError = "Please specify the server name.";
+					return false;
+				}
+
+				// The username is checked only for a remote repository, and an empty one passes.
+				// On success sError ends up null rather than empty.
+				sError = CheckUserName(this.textLogin.Text);
+
+				return string.IsNullOrEmpty(sError);
+			}
+
+			return true;
+		}
+
+		char[] InvalidUserNameChars { get { return new[] {'@', '.', '*', '|', '\\', '"', ':', '?', '/', '>', '<', ' ', '[', ']', '{', '}'}; } }
+
+		string CheckUserName(string userName)
+		{
+			if (userName == null)
+			{
+				return null;
+			}
+
+			if (userName.IndexOfAny(InvalidUserNameChars) != -1)
+			{
+				return string.Format("The specified username is not an accessible user name. The accessible username cannot contains space or any of the following characters: {0}", new string(InvalidUserNameChars));
+			}
+
+			return null;
+		}
+
+		void comboBranch_SelectedValueChanged(object sender, EventArgs e)
+		{
+			// With no selection the branch becomes an empty string, never null.
+			Data.CurrentBranch = this.comboBranch.SelectedItem == null ? string.Empty : this.comboBranch.SelectedItem.ToString();
+		}
 	}
 }
