@@ -60,9 +60,9 @@ namespace JALMENIA.SourceControl.TFS
                 methodQueryChildren = SelfType.GetMethod("QueryChildren",
                     new Type[] { typeof(IEnumerable<Guid>), typeof(Boolean), MyCatalogQueryOptions.SelfType(_dllKeeper) });
             }
-            var tmp = (IEnumerable)methodQueryChildren.Invoke(Self, new object[] { resourceTypeFilters, recurse, queryOptions });
+            var children = (IEnumerable)methodQueryChildren.Invoke(Self, new object[] { resourceTypeFilters, recurse, queryOptions });
             var result = new List<MyCatalogNode>();
-            foreach (var item in tmp)
+            foreach (var item in children)
             {
                 result.Add(new MyCatalogNode(_dllKeeper, item));
             }

@@ -35,8 +35,7 @@ namespace JALMENIA.SourceControl.TFS
                 {
                     propertyDisplayName = SelfType.GetProperty("DisplayName");
                 }
-                var result = propertyDisplayName.GetValue(Self, null);
-                return (string)result;
+                return (string)propertyDisplayName.GetValue(Self, null);
             }
         }
         #endregion

@@ -35,10 +35,10 @@ namespace JALMENIA.SourceControl.TFS
         /// Passes the credentials as an ICredentials so the client asks UserCredential for them per
         /// request.
         /// </summary>
-        public MyTfsConfigurationServer(TfsAssemblyKeeper dllKeeper, string name, string UserName, string Password, string Domain)
+        public MyTfsConfigurationServer(TfsAssemblyKeeper dllKeeper, string name, string userName, string password, string domain)
             : base(dllKeeper)
         {
-            UserCredential userCred = new UserCredential(UserName, Password, Domain);
+            UserCredential userCred = new UserCredential(userName, password, domain);
             var constructor = SelfType.GetConstructor(new Type[] { typeof(Uri), typeof(System.Net.ICredentials) });
             Self = constructor
                 .Invoke(BindingFlags.Default, null, new object[] { new Uri(name), userCred }, CultureInfo.InvariantCulture);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 
 namespace JALMENIA.SourceControl.TFS
@@ -34,7 +35,7 @@ namespace JALMENIA.SourceControl.TFS
             // Invariant culture and default binding are used so that argument conversion does not
             // depend on the user's locale.
             Self = constructor.Invoke(BindingFlags.Default, null,
-                new object[] { sourceControl.Self, name, ownerName, scope, comment }, global::System.Globalization.CultureInfo.InvariantCulture);
+                new object[] { sourceControl.Self, name, ownerName, scope, comment }, CultureInfo.InvariantCulture);
         }
 
         #region properties
@@ -140,7 +141,7 @@ namespace JALMENIA.SourceControl.TFS
 
         private PropertyInfo propertyDeletionId;
 
-        public int DeletiontId
+        public int DeletionId
         {
             get
             {
@@ -422,10 +423,9 @@ namespace JALMENIA.SourceControl.TFS
         public static MyVersionSpec Latest(TfsAssemblyKeeper dllKeeper)
         {
             var type = dllKeeper.GetTfsType(WrapperType.VersionSpec);
-            PropertyInfo ff = type.GetProperty("Latest");
+            PropertyInfo propertyLatest = type.GetProperty("Latest");
             // Latest is a static property, so it is read with a null target.
-            object o = ff.GetValue(null, null);
-            return new MyVersionSpec(o);
+            return new MyVersionSpec(propertyLatest.GetValue(null, null));
         }
 
         public static MyVersionSpec ParseSingleSpec(TfsAssemblyKeeper dllKeeper, string versionSpec, string user)
@@ -434,11 +434,10 @@ namespace JALMENIA.SourceControl.TFS
             // ParseSingleSpec is a static factory method, not a constructor, and it is invoked
             // with a null target. The user argument lets the library interpret version text that
             // depends on an owner.
-            var constructorInfo = type.GetMethod("ParseSingleSpec",
+            var methodParseSingleSpec = type.GetMethod("ParseSingleSpec",
                 new Type[] { typeof(System.String), typeof(System.String) }
             );
-            object o = constructorInfo.Invoke(null, new object[] { versionSpec, user });
-            return new MyVersionSpec(o);
+            return new MyVersionSpec(methodParseSingleSpec.Invoke(null, new object[] { versionSpec, user }));
         }
         #endregion
     }
@@ -598,7 +597,7 @@ namespace JALMENIA.SourceControl.TFS
                 BindingFlags.Default,
                 null,
                 new object[] { itemSpec != null ? itemSpec.Self : null, version != null ? version.Self : null, exclude },
-                global::System.Globalization.CultureInfo.InvariantCulture);
+                CultureInfo.InvariantCulture);
         }
     }
 
@@ -626,7 +625,7 @@ namespace JALMENIA.SourceControl.TFS
                 BindingFlags.Default,
                 null,
                 new object[] { item, recursionType },
-                global::System.Globalization.CultureInfo.InvariantCulture);
+                CultureInfo.InvariantCulture);
         }
     }
 
@@ -782,7 +781,7 @@ namespace JALMENIA.SourceControl.TFS
                 BindingFlags.Default,
                 null,
                 new object[] { itemSpec != null ? itemSpec.Self : null, version != null ? version.Self : null },
-                global::System.Globalization.CultureInfo.InvariantCulture);
+                CultureInfo.InvariantCulture);
         }
     }
 
@@ -863,8 +862,7 @@ namespace JALMENIA.SourceControl.TFS
                     propertySeverityType = SelfType.GetProperty("Severity");
                 }
 
-                int result = (int)propertySeverityType.GetValue(Self, null);
-                return result;
+                return (int)propertySeverityType.GetValue(Self, null);
             }
         }
 

@@ -33,7 +33,7 @@ namespace JALMENIA.SourceControl.TFS
         private MethodInfo methodGetItem;
 
         private MethodInfo methodGetItems;
-        private MethodInfo methodGetItems1;
+        private MethodInfo methodGetItemsShort;
 
         private MethodInfo methodGetAllTeamProjects;
 
@@ -82,7 +82,7 @@ namespace JALMENIA.SourceControl.TFS
 
             // The error handler is attached as soon as the wrapper exists, so that errors raised
             // during the very first query are collected too.
-            addNonFatalErrorHandler();
+            AddNonFatalErrorHandler();
         }
 
         public List<MyChangeset> QueryHistory(string sourceFile, MyVersionSpec versionSpec, int deletionId, int recursionType,
@@ -244,16 +244,16 @@ namespace JALMENIA.SourceControl.TFS
         /// </summary>
         public MyItemSet GetItems(string sourceFolder, int recursionType)
         {
-            if (methodGetItems1 == null)
+            if (methodGetItemsShort == null)
             {
-                methodGetItems1 = SelfType.GetMethod("GetItems",
+                methodGetItemsShort = SelfType.GetMethod("GetItems",
                     new Type[] {
                  typeof(System.String),
 								 MyRecursionType.SelfType(_dllKeeper)}
                 );
             }
 
-            var ret = methodGetItems1.Invoke(Self, new Object[]{
+            var ret = methodGetItemsShort.Invoke(Self, new Object[]{
                     sourceFolder,
 										 recursionType});
 
@@ -410,7 +410,7 @@ namespace JALMENIA.SourceControl.TFS
         }
 
         // *** Events ***
-        private void addNonFatalErrorHandler()
+        private void AddNonFatalErrorHandler()
         {
             // Looked up as a public instance method. VCS_NonFatalError must therefore stay public
             // and non-static. Its signature must also match the event's handler type, or
@@ -423,7 +423,7 @@ namespace JALMENIA.SourceControl.TFS
             eventNonFatalError.AddEventHandler(Self, handlerNonFatalError);
         }
 
-        public void removeNonFatalErrorHandler()
+        public void RemoveNonFatalErrorHandler()
         {
             // The guard covers a constructor that threw before the handler was attached.
             if (handlerNonFatalError != null)
@@ -465,7 +465,7 @@ namespace JALMENIA.SourceControl.TFS
         {
             // Detaching the handler keeps the library's server object from holding this wrapper
             // alive and from calling into it after disposal.
-            removeNonFatalErrorHandler();
+            RemoveNonFatalErrorHandler();
         }
     }
 

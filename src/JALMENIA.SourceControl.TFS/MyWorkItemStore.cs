@@ -60,9 +60,7 @@ namespace JALMENIA.SourceControl.TFS
             {
                 methodGetWorkItem = SelfType.GetMethod("GetWorkItem", new Type[] { typeof(int) });
             }
-            var tmp = methodGetWorkItem.Invoke(Self, new object[] { id });
-            var result = new MyWorkItem(_dllKeeper, tmp);
-            return result;
+            return new MyWorkItem(_dllKeeper, methodGetWorkItem.Invoke(Self, new object[] { id }));
         }
     }
 }

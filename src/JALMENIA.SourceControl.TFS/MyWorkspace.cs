@@ -23,8 +23,8 @@ namespace JALMENIA.SourceControl.TFS
 		MethodInfo methodUndo;
 		MethodInfo methodGetPendingChanges;
 		MethodInfo methodCheckIn;
-		MethodInfo methodCheckIn1;
-		MethodInfo methodCheckIn2;
+		MethodInfo methodCheckInWithWorkItems;
+		MethodInfo methodCheckInWithParameters;
         
         
 
@@ -183,11 +183,11 @@ namespace JALMENIA.SourceControl.TFS
 			for (int i = 0; i < workItemChanges.Length; i++)
 				workItemChangesArray.SetValue(workItemChanges[i].Self, i);
 
-			if (methodCheckIn1 == null)
-				methodCheckIn1 = SelfType.GetMethod("CheckIn", new Type[] { changesArray.GetType(), typeof(string), _dllKeeper.GetTfsType(WrapperType.CheckinNote), workItemChangesArray.GetType(), _dllKeeper.GetTfsType(WrapperType.PolicyOverrideInfo) });
+			if (methodCheckInWithWorkItems == null)
+				methodCheckInWithWorkItems = SelfType.GetMethod("CheckIn", new Type[] { changesArray.GetType(), typeof(string), _dllKeeper.GetTfsType(WrapperType.CheckinNote), workItemChangesArray.GetType(), _dllKeeper.GetTfsType(WrapperType.PolicyOverrideInfo) });
 
 			VCS.HandledMessage = null;
-			methodCheckIn1.Invoke(Self, new object[] { changesArray, comment, null, workItemChangesArray, null });
+			methodCheckInWithWorkItems.Invoke(Self, new object[] { changesArray, comment, null, workItemChangesArray, null });
 			if (!string.IsNullOrEmpty(VCS.HandledMessage))
 			{
 				return VCS.HandledMessage;
@@ -200,11 +200,11 @@ namespace JALMENIA.SourceControl.TFS
 			
 			parameters.NoAutoResolve = true;
 
-			if (methodCheckIn2 == null)
-				methodCheckIn2 = SelfType.GetMethod("CheckIn", new Type[] { _dllKeeper.GetTfsType(WrapperType.WorkspaceCheckInParameters)});
+			if (methodCheckInWithParameters == null)
+				methodCheckInWithParameters = SelfType.GetMethod("CheckIn", new Type[] { _dllKeeper.GetTfsType(WrapperType.WorkspaceCheckInParameters)});
 
 			VCS.HandledMessage = null;
-			methodCheckIn2.Invoke(Self, new object[] { parameters.Self });
+			methodCheckInWithParameters.Invoke(Self, new object[] { parameters.Self });
 			if (!string.IsNullOrEmpty(VCS.HandledMessage))
 			{
 				return VCS.HandledMessage;

@@ -31,9 +31,7 @@ namespace JALMENIA.SourceControl.TFS
             // constructor accepts it element for element.
             Array array = Array.CreateInstance(_dllKeeper.GetTfsType(WrapperType.PendingChange), changes.Length);
 
-            var targetType = typeof(List<>);
-            var constructedListType = targetType.MakeGenericType(_dllKeeper.GetTfsType(WrapperType.PendingChange));
-            var instance = Activator.CreateInstance(constructedListType);
+            var constructedListType = typeof(List<>).MakeGenericType(_dllKeeper.GetTfsType(WrapperType.PendingChange));
 
             // Elements are copied in the order given, one for one, so the array length always
             // equals changes.Length.
@@ -45,7 +43,7 @@ namespace JALMENIA.SourceControl.TFS
             // The constructor is looked up with a list of the client's PendingChange type, which the
             // typed array passed to it also is; if none matches, GetConstructor returns null and the
             // Invoke below throws.
-            var constructor = SelfType.GetConstructor(new Type[] { instance.GetType(), typeof(string) });
+            var constructor = SelfType.GetConstructor(new Type[] { constructedListType, typeof(string) });
 
             Self = constructor
                 .Invoke(BindingFlags.Default, null, new object[] { array, comment }, CultureInfo.InvariantCulture);
@@ -65,8 +63,7 @@ namespace JALMENIA.SourceControl.TFS
                 {
                     propertyNoAutoResolve = SelfType.GetProperty("NoAutoResolve");
                 }
-                var result = (bool)propertyNoAutoResolve.GetValue(Self, null);
-                return result;
+                return (bool)propertyNoAutoResolve.GetValue(Self, null);
             }
             set
             {

@@ -127,7 +127,7 @@ namespace JALMENIA.SourceControl.TFS
 
         private void buttonBrowseWorkspace_Click(object sender, EventArgs e)
         {
-            using (var ws_select = new SelectWorkspaceForm())
+            using (var selectWorkspace = new SelectWorkspaceForm())
             {
                 string error;
                 ConnectProvider(out error);
@@ -136,11 +136,11 @@ namespace JALMENIA.SourceControl.TFS
                     MessageBox.Show(error, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
-                DialogResult res = ws_select.ShowDialog(Data.Provider, textWorkspace.Text);
+                DialogResult res = selectWorkspace.ShowDialog(Data.Provider, textWorkspace.Text);
                 // Any result other than Cancel or Abort takes the selected workspace.
                 if (res == DialogResult.Cancel || res == DialogResult.Abort)
                     return;
-                textWorkspace.Text = ws_select.Workspace.Trim();
+                textWorkspace.Text = selectWorkspace.Workspace.Trim();
 
                 if(dictionaryWS == null)
                 {
@@ -247,12 +247,11 @@ namespace JALMENIA.SourceControl.TFS
             string protocol = radioHttp.Checked ? "http" : "https";
             string path = textPath.Text.Replace('\\', '/');
 
-            var preview = string.Format("{0}://{1}{2}/{3}",
+            return string.Format("{0}://{1}{2}/{3}",
                 protocol,
                 server,
                 string.IsNullOrEmpty(port) ? string.Empty : ":" + port,
                 path);
-            return preview;
         }
 
         internal string ValidateInputData(bool checkWS)

@@ -191,19 +191,19 @@ namespace JALMENIA.SourceControl.TFS
 					break;
 				case TfsVersion.Tfs2015:
 					CustomFolder = true;
-					const string PATH1 = @"Program Files\Common Files\microsoft shared\Team Foundation Server\14.0";
-                    const string PATH23 = @"Program Files (x86)\Microsoft Visual Studio 14.0\Common7\IDE\CommonExtensions\Microsoft\TeamFoundation\Team Explorer";
+					const string SHARED_FOLDER = @"Program Files\Common Files\microsoft shared\Team Foundation Server\14.0";
+                    const string TEAM_EXPLORER_FOLDER = @"Program Files (x86)\Microsoft Visual Studio 14.0\Common7\IDE\CommonExtensions\Microsoft\TeamFoundation\Team Explorer";
 					
 					var pathRoot = Path.GetPathRoot(Environment.SystemDirectory);
-					ClientPath = Path.Combine(string.Format("{0}{1}", pathRoot, PATH1), @"Microsoft.TeamFoundation.Client.dll");
-                    VCPath = Path.Combine(string.Format("{0}{1}", pathRoot, PATH1), @"Microsoft.TeamFoundation.VersionControl.Client.dll");
-                    WITPath = Path.Combine(string.Format("{0}{1}", pathRoot, PATH1), @"Microsoft.TeamFoundation.WorkItemTracking.Client.dll");
-                    BuildPath = Path.Combine(string.Format("{0}{1}", pathRoot, PATH23), @"Microsoft.TeamFoundation.Build.Client.dll");
-                    CommonPath = Path.Combine(string.Format("{0}{1}", pathRoot, PATH1), @"Microsoft.TeamFoundation.Common.dll");
+					ClientPath = Path.Combine(string.Format("{0}{1}", pathRoot, SHARED_FOLDER), @"Microsoft.TeamFoundation.Client.dll");
+                    VCPath = Path.Combine(string.Format("{0}{1}", pathRoot, SHARED_FOLDER), @"Microsoft.TeamFoundation.VersionControl.Client.dll");
+                    WITPath = Path.Combine(string.Format("{0}{1}", pathRoot, SHARED_FOLDER), @"Microsoft.TeamFoundation.WorkItemTracking.Client.dll");
+                    BuildPath = Path.Combine(string.Format("{0}{1}", pathRoot, TEAM_EXPLORER_FOLDER), @"Microsoft.TeamFoundation.Build.Client.dll");
+                    CommonPath = Path.Combine(string.Format("{0}{1}", pathRoot, SHARED_FOLDER), @"Microsoft.TeamFoundation.Common.dll");
 					
                     break;
 				default:
-					throw new NotSupportedException(version.GetHashCode().ToString());
+					throw new NotSupportedException(((int)version).ToString());
 			}
 
 			if (CustomFolder)

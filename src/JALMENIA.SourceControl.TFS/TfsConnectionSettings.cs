@@ -129,9 +129,9 @@ namespace JALMENIA.SourceControl.TFS
         error = "Error 1201. Unable to load source control connection parameters.";
         return false;
       }
-      string p = attr.InnerText.ToLower();
-      if (p == "http" || p == "https")
-        this.Protocol = p;
+      string protocol = attr.InnerText.ToLower();
+      if (protocol == "http" || protocol == "https")
+        this.Protocol = protocol;
       else
       {
         error = "Error 1202. Unable to load source control connection parameters.";
@@ -186,10 +186,9 @@ namespace JALMENIA.SourceControl.TFS
       attr = initNode.Attributes["UseLogin"];
       if (attr != null)
       {
-        bool t = false;
-        string v = attr.InnerText;
-        bool.TryParse(v, out t);
-        this.UseLogin = t;
+        bool useLogin = false;
+        bool.TryParse(attr.InnerText, out useLogin);
+        this.UseLogin = useLogin;
       }
       else
         this.UseLogin = false;
@@ -197,10 +196,9 @@ namespace JALMENIA.SourceControl.TFS
       attr = initNode.Attributes["HasExistingWorkspace"];
       if (attr != null)
       {
-        bool h = false;
-        string v = attr.InnerText;
-        bool.TryParse(v, out h);
-        this.HasExistingWorkspace = h;
+        bool hasExistingWorkspace = false;
+        bool.TryParse(attr.InnerText, out hasExistingWorkspace);
+        this.HasExistingWorkspace = hasExistingWorkspace;
       }
       else
       {

@@ -147,7 +147,7 @@ namespace JALMENIA.SourceControl.TFS
                 case VersionFilter.Label:
                     return MyVersionSpec.ParseSingleSpec(dllKeeper, "L" + filterObject, null);
                 default:
-                    throw new NotImplementedException(String.Format("LoadVersion: Filter = {0} - {1}.", ((int)filterType).ToString(), (filterType).ToString()));
+                    throw new NotImplementedException(String.Format("LoadVersion: Filter = {0} - {1}.", ((int)filterType).ToString(), filterType.ToString()));
             }
         }
 
