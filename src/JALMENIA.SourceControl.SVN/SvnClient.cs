@@ -474,7 +474,7 @@ namespace JALMENIA.SourceControl.SVN
             {
                 try
                 {
-                    string sTipo = list.Attributes["kind"].InnerText;
+                    string sKind = list.Attributes["kind"].InnerText;
                     string sName = list.SelectSingleNode("name").InnerText;
 
                     // Listing a single file returns only its own name, and then sPath already ends
@@ -489,7 +489,7 @@ namespace JALMENIA.SourceControl.SVN
                     }
 
                     SCItemType fileType;
-                    if (string.Compare(sTipo, "dir", true) == 0)
+                    if (string.Compare(sKind, "dir", true) == 0)
                     {
                         fileType = SCItemType.Folder;
                     }
@@ -504,8 +504,8 @@ namespace JALMENIA.SourceControl.SVN
                     // revision. Otherwise the entry fails and the whole listing throws.
                     int rev = int.Parse(commitNode.Attributes["revision"].InnerText);
 
-                    XmlNode autorNode = commitNode.SelectSingleNode("author");
-                    string author = (autorNode != null) ? autorNode.InnerText : string.Empty;
+                    XmlNode authorNode = commitNode.SelectSingleNode("author");
+                    string author = (authorNode != null) ? authorNode.InnerText : string.Empty;
 
                     sName = GetShortPath(sName);
                     SCItemVersion itemVersion = new SCItemVersion(sName, fileType, rev.ToString(), author, DateTime.Now, string.Empty);
@@ -538,8 +538,7 @@ namespace JALMENIA.SourceControl.SVN
                 return null;
             }
 
-            List<SCItemVersion> History = GetHistoryItemsFromXml(sPath, xdoc, Provider.LongServerName);
-            return History;
+            return GetHistoryItemsFromXml(sPath, xdoc, Provider.LongServerName);
         }
 
         /// <summary>
@@ -590,9 +589,9 @@ namespace JALMENIA.SourceControl.SVN
                     }
 
                     int version = int.Parse(file.Attributes["revision"].InnerText);
-                    XmlNode autorNode = file.SelectSingleNode("author");
+                    XmlNode authorNode = file.SelectSingleNode("author");
 
-                    string author = (autorNode != null) ? autorNode.InnerText : string.Empty;
+                    string author = (authorNode != null) ? authorNode.InnerText : string.Empty;
                     DateTime fileDate;
                     if (!DateTime.TryParse(file.SelectSingleNode("date").InnerText, out fileDate))
                     {
@@ -693,21 +692,21 @@ namespace JALMENIA.SourceControl.SVN
                     {
                         // http://svnbook.red-bean.com/en/1.5/svn-book.html#svn.opt.revision
                         DateTime dt = (DateTime)filterObject;
-                        string sDataHora = dt.ToString(@"yyyy'-'MM'-'dd' 'HH':'mm");
+                        string sDate = dt.ToString(@"yyyy'-'MM'-'dd' 'HH':'mm");
                         // Produces a date revision such as -r {"yyyy-MM-dd HH:mm"}, with quotes
                         // because of the space.
-                        return " -r {\"" + sDataHora + "\"}";
+                        return " -r {\"" + sDate + "\"}";
                     }
                 case VersionFilter.Version:
                     {
                         // http://svnbook.red-bean.com/en/1.5/svn-book.html#svn.opt.revision
-                        return string.Format(" -r{0}", (filterObject).ToString());
+                        return string.Format(" -r{0}", filterObject.ToString());
                     }
                 default:
                     {
                         // Filter types without a mapping throw here instead of silently running
                         // with no revision.
-                        throw new NotImplementedException(string.Format("LoadVersion: Filter = {0} - {1}.", ((int)filterType).ToString(), ((object)filterType).ToString()));
+                        throw new NotImplementedException(string.Format("LoadVersion: Filter = {0} - {1}.", ((int)filterType).ToString(), filterType.ToString()));
                     }
             }
         }
