@@ -172,8 +172,7 @@ namespace JALMENIA.SourceControl.Git
                     LOG_HASH, LOG_AUTHOR, LOG_DATE, LOG_MSG, LOG_TAGS, LOG_END, sourcePath, Provider.Data.CurrentBranch);
             }
 
-            var str = Execute(sParams, out sError);
-            return str;
+            return Execute(sParams, out sError);
         }
         /// <summary>
         /// Return filter param in GIT 
@@ -204,7 +203,7 @@ namespace JALMENIA.SourceControl.Git
                 default:
                     // Any other filter type is rejected with an exception instead of an error
                     // string.
-                    throw new NotImplementedException(String.Format("LoadVersion: Filter = {0} - {1}.", ((int)filterType).ToString(), (filterType).ToString()));
+                    throw new NotImplementedException(String.Format("LoadVersion: Filter = {0} - {1}.", ((int)filterType).ToString(), filterType.ToString()));
             }
         }
 
@@ -337,7 +336,7 @@ namespace JALMENIA.SourceControl.Git
 
         private bool NeedEscapePath(string file)
         {
-            return file.IndexOfAny(NeedEscapePathChars) == -1 ? false : true;
+            return file.IndexOfAny(NeedEscapePathChars) != -1;
         }
 
         private string EscapePath(string file)
@@ -605,11 +604,10 @@ namespace JALMENIA.SourceControl.Git
                 return null;
             }
 
-            var lItems = GitClient.GetHistoryItemsFromString(sPath, onlyTags, sLog, Provider.Data.LongServerName);
-            return lItems;
+            return GitClient.GetHistoryItemsFromString(sPath, onlyTags, sLog, Provider.Data.LongServerName);
         }
 
-        public static List<SCItemVersion> GetHistoryItemsFromString(string path, bool onlyTags, string xdoc, string serverLongName)
+        public static List<SCItemVersion> GetHistoryItemsFromString(string path, bool onlyTags, string sLog, string serverLongName)
         {
             var lRetFiles = new List<SCItemVersion>();
             string hash, author;
@@ -617,7 +615,7 @@ namespace JALMENIA.SourceControl.Git
             // Each record ends with LOG_END followed by a newline, so splitting on that pair gives
             // one commit per piece. A message that contained this marker would split a commit in
             // two.
-            foreach (var str in xdoc.Split(new[] { LOG_END + "\n" }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (var str in sLog.Split(new[] { LOG_END + "\n" }, StringSplitOptions.RemoveEmptyEntries))
             {
                 try
                 {

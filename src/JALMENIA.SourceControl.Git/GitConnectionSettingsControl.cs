@@ -221,7 +221,6 @@ namespace JALMENIA.SourceControl.Git
 
 		void radioProtocol_CheckedChanged(object sender, EventArgs e)
 		{
-			RadioButton radioButton = (RadioButton)sender;
 			if (radioFile.Checked)
 			{
 				// The server box gives up 35 px for the browse button, placed 10 px after it: with
