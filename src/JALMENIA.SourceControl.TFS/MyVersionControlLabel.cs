@@ -237,9 +237,9 @@ namespace JALMENIA.SourceControl.TFS
                 var ret = (System.Collections.IEnumerable)propertyChanges.GetValue(Self, null);
                 var r = new System.Collections.Generic.List<MyChange>();
 
-                foreach (Object v0 in ret)
+                foreach (Object v in ret)
                 {
-                    r.Add(new MyChange(_dllKeeper, v0));
+                    r.Add(new MyChange(_dllKeeper, v));
                 }
                 return r;
             }
